@@ -1,0 +1,52 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class BomberDuckBehavior : MonoBehaviour {
+
+    public AudioClip explosionSound;
+
+    TroopBehavior tB;
+
+	// Use this for initialization
+	void Start () {
+        // Attacking is enabled 0.25 seconds after spawn.
+        StartCoroutine(enableAttack());
+        tB = GetComponent<TroopBehavior>();
+    }
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+
+    void OnTriggerEnter2D (Collider2D coll) {
+
+        // Only the "Bomber Powerup" tagged version explodes on contact. It deals 1000 damage
+        // immediately, and the blast follows 0.25 seconds later.
+        if(gameObject.tag == "Bomber Powerup" && coll.GetComponent<TroopBehavior>())
+        {
+           StartCoroutine(Explode());
+           coll.GetComponent<TroopBehavior>().TakeDamage(1000, gameObject);
+        }
+
+        
+    }
+
+    public IEnumerator Explode()
+    {
+        yield return new WaitForSeconds(0.25f);
+        // The AudioSource is added to the object destroyed a few lines below, so the sound stops
+        // with it.
+        gameObject.AddComponent<AudioSource>().clip = explosionSound;
+        GetComponent<AudioSource>().Play();
+        Instantiate(explosion, transform.position, Quaternion.identity);
+        Destroy(gameObject);
+    }
+
+    IEnumerator enableAttack()
+    {
+        yield return new WaitForSeconds(0.25f);
+        tB.isAttacking = true;
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public partial class MechaConCloudBehavior : MonoBehaviour
+{
+    public Transform hammerImage;
+    int additionalForce;
+
+    void ThrowHammer()
+    {
+        if (GetComponent<TroopBehavior>().target && GetComponent<TroopBehavior>().target.GetComponent<TroopBehavior>().isBase)
+        {
+            // Set but never read in this method; once set it stays 150.
+            additionalForce = 150;
+        }
+
+        GameObject h = Instantiate(hammerPrefab, hammerImage.position, hammerImage.rotation);
+        // Throw force ranges from 550 to 600 along the hammer's left.
+        h.GetComponent<Rigidbody2D>().AddForce(-h.transform.right * (Random.Range(450f, 500f) + 100f));
+        h.GetComponent<Rigidbody2D>().AddTorque(350);
+    }
+}
