@@ -34,6 +34,7 @@ public partial class AchievementManager : MonoBehaviour
     }
 
     public Text dailyTime;
+    public GameObject dCAchievement, amountAchievement, notification;
     public Transform achievementParent;
     int timeLeft;
     public Sprite questionSprite;

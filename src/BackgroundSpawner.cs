@@ -7,6 +7,7 @@ public partial class BackgroundSpawner : MonoBehaviour
     {
         public Transform spawnable;
         public float destroyTime;
+        public Vector3[] spawnPoints;
     }
     public float timeToSpawn;
     public Spawnables[] spawnables;

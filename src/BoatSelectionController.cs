@@ -3,6 +3,8 @@ using UnityEngine.UI;
 
 public partial class BoatSelectionController : MonoBehaviour
 {
+    public GameObject selected, pressed, normalBoat, cannonBoat, fastBoat;
+
     // Start is called before the first frame update
     void Start()
     {

@@ -3,6 +3,7 @@ using UnityEngine;
 public partial class BombAirshipBehavior : MonoBehaviour {
 
     TroopBehavior tB;
+    public GameObject bomb;
 
     float cooldown;
 

@@ -5,6 +5,7 @@ using UnityEngine;
 public partial class BomberDuckBehavior : MonoBehaviour {
 
     public AudioClip explosionSound;
+    public GameObject explosion;
 
     TroopBehavior tB;
 

@@ -10,6 +10,7 @@ public partial class BruteBehavior : MonoBehaviour
     public float swingDmg;
     public float headbuttDmg;
     public float smashDmg;
+    public GameObject smashParticles;
 
     public float swingDelay;
     public float headbuttDelay;

@@ -11,6 +11,7 @@ public partial class ButtonManager : MonoBehaviour
 
     public Sprite unmuted;
     public Sprite muted;
+    public GameObject muteButton;
 
     void Start()
     {

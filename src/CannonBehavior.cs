@@ -4,6 +4,7 @@ public partial class CannonBehavior : MonoBehaviour
 {
     public int rotationZ;
     public int force;
+    public GameObject projectile;
 
     private TroopBehavior tB;
 

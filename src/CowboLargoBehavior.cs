@@ -6,6 +6,7 @@ public partial class CowboLargoBehavior : MonoBehaviour
 	public Sprite shellImg;
 	bool invoked;
 	public Transform barrelSpot;
+	public GameObject barrel, barrelPrefab;
 
 	Animator a => GetComponent<Animator>();
 	TroopBehavior tB => GetComponent<TroopBehavior>();

@@ -7,6 +7,7 @@ public partial class CreditsManager : MonoBehaviour {
     public float congratsTime;
     public float creditTime;
     public RectTransform scroll;
+    public GameObject leave;
 
     void Start () {
 		

@@ -6,6 +6,7 @@ public partial class DescriptionBoard : MonoBehaviour
     public Text nameBox;
     public Text descriptionBox;
     public SpriteRenderer picture;
+    public GameObject selectedButton;
 
     private DuckSelectionController tM;
 

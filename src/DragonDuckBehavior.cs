@@ -3,6 +3,7 @@ using UnityEngine;
 public partial class DragonDuckBehavior : MonoBehaviour
 {
     public Transform firePoint;
+    public GameObject fireball;
 
     float damage
     {

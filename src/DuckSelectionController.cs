@@ -6,6 +6,7 @@ public partial class DuckSelectionController : MonoBehaviour
 
     GameManager gM;
     public LayerMask ignoreLayer;
+    public GameObject selected;
 
     // Use this for initialization
     void Start()

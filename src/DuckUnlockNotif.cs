@@ -3,6 +3,7 @@ using UnityEngine;
 public class DuckUnlockNotif : MonoBehaviour
 {
     public bool unlock;
+    public GameObject[] unlocks;
 
     // Update is called once per frame
     void Update()

@@ -121,6 +121,7 @@ public partial class EnemySpawner : MonoBehaviour
     [System.Serializable]
     public partial class Troop
     {
+        public GameObject prefab;
         public Transform spawnPoint;
         public int resTimeMax;
         public int resTimeMin;

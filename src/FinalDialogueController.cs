@@ -6,6 +6,7 @@ public partial class FinalDialogueController : MonoBehaviour
     public Text textbox;
     public Image ducks, Harry;
     public Sprite HarryRevealed;
+    public GameObject mech;
     public Dialogue[] dialogues;
     int textNum = -1, characterNum;
     public AudioClip audioClip;

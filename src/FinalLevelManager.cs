@@ -5,6 +5,7 @@ using UnityEngine;
 public partial class FinalLevelManager : MonoBehaviour {
     public RectTransform bottomBar;
     public RectTransform topBar;
+    public GameObject rocket;
     private float timeToRocket = 0.5f;
 
     private void Start()

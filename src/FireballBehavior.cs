@@ -5,6 +5,7 @@ public partial class FireballBehavior : MonoBehaviour {
     public float speed;
     public Sprite[] fireballs;
     public AudioClip sound;
+    public GameObject particles;
 
     void Start()
     {

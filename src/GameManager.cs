@@ -6,6 +6,7 @@ using UnityEngine.UI;
 public partial class GameManager : MonoBehaviour
 {
     StuffHolder sH;
+    public GameObject[] gameObjectsToMakeVisible;
 
     public float money;
     public float maxMoney;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class GooseHuntManager : MonoBehaviour
 {
+    public GameObject crosshair;
 
     void Start()
     {

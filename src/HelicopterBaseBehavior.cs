@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class HelicopterBaseBehavior : MonoBehaviour
 {
+    public GameObject bomb;
+
     // Start is called before the first frame update
     void Start()
     {

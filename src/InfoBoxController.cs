@@ -12,6 +12,7 @@ public partial class InfoBoxController : MonoBehaviour
     public Transform duckPreviewPos;
     public Text descriptionText;
     public Text damageText;
+    public GameObject duckPreview;
 
     private bool isAttacking;
     private float animSwitchDelay = 3;

@@ -4,6 +4,8 @@ using UnityEngine;
 public partial class LandRiverDecorSpawner : MonoBehaviour
 {
     public bool spawn;
+    public GameObject[] landDecorPresets;
+    public Vector3 spawnPoint;
 
     float spawnDelay;
     int lastPreset;

@@ -9,6 +9,7 @@ public partial class LevelSelections : MonoBehaviour {
     public int levelNum;
     public Sprite grayImage;
     public int DuckBucks;
+    public GameObject selectedButton, viewmaster;
 
     private void Awake()
     {
@@ -195,6 +196,7 @@ public partial class LevelSelections : MonoBehaviour {
         public int objectiveNum;
         public int time;
         public int price;
+        public List<GameObject> troop;
 
         public Objective()
         {

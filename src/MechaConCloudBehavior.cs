@@ -3,6 +3,7 @@ using UnityEngine;
 public partial class MechaConCloudBehavior : MonoBehaviour
 {
     public Transform hammerImage;
+    public GameObject hammerPrefab;
     int additionalForce;
 
     void ThrowHammer()

@@ -6,6 +6,7 @@ public partial class MultiMapHolder : MonoBehaviour
     public Sprite[] mapImages;
     int imageNum;
     public Image mapImage;
+    public GameObject[] backgrounds;
 
     bool spawned;
 

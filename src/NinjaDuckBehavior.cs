@@ -11,6 +11,7 @@ public partial class NinjaDuckBehavior : MonoBehaviour
     bool triggered;
     bool finished;
     List<Collider2D> triggers = new List<Collider2D>();
+    public GameObject smoke, woodPrefab;
 
     // Start is called before the first frame update
     void Start()

@@ -11,6 +11,7 @@ public partial class PirateBossController : MonoBehaviour
 
     public Animator pirateRaft;
     public Animator a;
+    public GameObject cannonSmoke, cannonExplosion;
     void Update()
     {
         // The raft plays its attacked state once the parent troop drops below 20 health.
@@ -77,6 +78,7 @@ public partial class PirateBossController : MonoBehaviour
 public partial class PirateParrotBehavior : MonoBehaviour
 {
     TroopBehavior tB { get { return GetComponent<TroopBehavior>(); } }
+    public GameObject sprite;
 
     void Update()
     {
@@ -189,6 +191,7 @@ public class ShieldedTroopBehavior : MonoBehaviour
 }
 public partial class SoldierGrenadeBehavior : MonoBehaviour
 {
+    public GameObject grenade;
     TroopBehavior tB;
     void Start()
     {

@@ -15,6 +15,7 @@ public partial class QuackyDuckManager : MonoBehaviour
 
     public int points;
     public TextMesh pointsText;
+    public GameObject pipe, cloudPrefab, groundPrefab;
 
     void Start()
     {

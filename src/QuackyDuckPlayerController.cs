@@ -10,6 +10,7 @@ public partial class QuackyDuckPlayerController : MonoBehaviour
     public int jumpHeight;
 
     public bool isDead;
+    public GameObject gameOverBoard;
 
     List<QuackyDuckMoveLeft> pastPipes = new List<QuackyDuckMoveLeft>();
 

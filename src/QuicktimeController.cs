@@ -7,6 +7,8 @@ public partial class QuicktimeController : MonoBehaviour {
     IEnumerator coroutine;
     public float slowTime;
     public bool shouldSlowDown;
+    public List<GameObject> targets;
+    public GameObject targetsParent;
 
     public QuicktimeController()
     {

@@ -10,6 +10,7 @@ public partial class SceneManager : MonoBehaviour
 {
     public string nextScene;
     public bool reset;
+    public GameObject goldStarTutorial, allGoldTutorial, upgraderUnlocked, shopInfo;
     public AudioClip clickSoundSqueak, releaseSoundSqueak, clickSoundNormal, releaseSoundNormal;
     public RuntimeAnimatorController buttonClickAnim;
     int numOfButtons;

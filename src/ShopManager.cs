@@ -10,6 +10,7 @@ public partial class ShopManager : MonoBehaviour
     private int cameraPos;
 
     public Transform moveThing;
+    public GameObject selected, buyButton, infoButton;
 
     void Start()
     {

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class SlotScript : MonoBehaviour
 {
+    public GameObject duckButton;
 
     // Update is called once per frame
     void Update()

@@ -22,6 +22,6 @@ public class SplashManager : MonoBehaviour {
     {
         // Time scale is restored here in case an earlier scene left the game paused or slowed.
         Time.timeScale = 1;   
-        SceneManager.LoadScene("Title Screen");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Title Screen");
     }
 }

@@ -5,6 +5,9 @@ using UnityEngine;
 /// </summary>
 public class StuffHolder : MonoBehaviour {
 
+    public GameObject transition, cooldownBox, readyText, winBoard, loseBoard, warningBox, infoBox, pauseBoard, disconnectBoard,
+        achievementBoard, sand, blood, splash, bux, smoke, smokeConstant, fireConstant, explosion, duckButton, unusableImg;
+
     public Sprite goldStar;
     public Sprite levelGrey;
     public LayerMask layerMaskEnemy;

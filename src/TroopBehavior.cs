@@ -13,6 +13,9 @@ public partial class TroopBehavior : MonoBehaviour
 		public int maxRange;
 	}
 	public int troopNum;
+	public GameObject target;
+	public List<GameObject> dmgCooldowns = new List<GameObject>(), dmgCooldownStarted = new List<GameObject>();
+	GameObject sand, blood, splash;
 
 	Animator a;
 	Rigidbody2D r;

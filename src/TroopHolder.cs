@@ -10,6 +10,7 @@ public class TroopHolder : MonoBehaviour
     [System.Serializable]
     public class Troop
     {
+        public GameObject prefab;
         public bool airTroop;
         public int price;
         public float cooldown;

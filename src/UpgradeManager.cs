@@ -10,6 +10,7 @@ public partial class UpgradeManager : MonoBehaviour {
     private int upgrades;
 
     private bool initialized;
+    public GameObject selected;
 
     // Use this for initialization
     void Start () {
