@@ -142,6 +142,9 @@ namespace UnityEngine.StandIn
         }
 
         // --- what an engine shows ---
+        // The exceptions the scripts threw; the engine logs them and goes on.
+        public static IReadOnlyList<Exception> Errors => World.errors;
+
         public static void SetState(Animator animator, string name, string tag = null, float length = 1) =>
             animator.state = new AnimatorStateInfo { stateName = name, stateTag = tag, length = length };
 

@@ -22,12 +22,11 @@ namespace UnityEngine
         internal static int prefabMode;
         internal static bool building;
         internal static int frame;
-        internal static bool endOfFrame;
 
         internal static void Reset()
         {
             foreach (var g in sceneObjects.ToList()) g.destroyed = true;
-            sceneObjects.Clear(); kept.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear(); sleeping.Clear();
+            sceneObjects.Clear(); kept.Clear(); errors.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear(); sleeping.Clear();
             prefabMode = 0; building = false; frame = 0;
         }
 
@@ -113,9 +112,17 @@ namespace UnityEngine
             object[] args = m.GetParameters().Length == 0 ? null : new[] { arg };
             object result;
             try { result = m.Invoke(mb, args); }
-            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+            catch (TargetInvocationException e) { Fail(e.InnerException); return true; }
             if (result is IEnumerator e2) StartCoroutine(mb, e2);
             return true;
+        }
+
+        // As in the engine, a script's exception is logged and the frame goes on.
+        internal static readonly List<Exception> errors = new List<Exception>();
+        static void Fail(Exception e)
+        {
+            errors.Add(e);
+            Debug.LogError(e);
         }
 
         internal static void SendMessage(GameObject g, string name, object arg, bool hasArg)
@@ -140,7 +147,10 @@ namespace UnityEngine
         {
             while (c.stack.Count > 0)
             {
-                if (!c.stack.Peek().MoveNext()) { c.stack.Pop(); continue; }
+                bool more;
+                try { more = c.stack.Peek().MoveNext(); }
+                catch (Exception e) { Fail(e); c.stack.Clear(); break; }
+                if (!more) { c.stack.Pop(); continue; }
                 object y = c.stack.Peek().Current;
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.waitFor = y;
