@@ -2,20 +2,19 @@ using UnityEngine;
 
 public class SwipeController : MonoBehaviour {
 
-    float xPosInitial;
+    float xPosInitial = 999f;
 
     int cameraPos;
 
     // Use this for initialization
     void Start ()
     {
-        // The saved "Area" is stored one higher than the index used here, and Start snaps straight
-        // to that page without lerping.
-        cameraPos = PlayerPrefs.GetInt("Area") + 1;
+        // Start snaps straight to the saved page without lerping.
+        cameraPos = PlayerPrefs.GetInt("Area");
 
         
 
-        transform.position = GameObject.Find("Page " + (cameraPos - 1)).transform.position;
+        transform.position = GameObject.Find("Page " + cameraPos).transform.position;
     }
 	
 	// Update is called once per frame

@@ -113,11 +113,28 @@ static class Make
     public static void Core(params TroopBehavior[] troops)
     {
         Camera();
-        Object<SceneManager>("Scene Manager").gameObject.AddComponent<ButtonManager>();
+        var sceneManager = Object<SceneManager>("Scene Manager");
+        sceneManager.gameObject.AddComponent<ButtonManager>();
+        sceneManager.goldStarTutorial = Host.Prefab("Gold Star Tutorial", typeof(Canvas));
+        sceneManager.allGoldTutorial = Host.Prefab("All Gold Tutorial", typeof(Canvas));
+        sceneManager.upgraderUnlocked = Host.Prefab("Upgrader Unlocked", typeof(Canvas));
+        sceneManager.shopInfo = Host.Prefab("Shop Info", typeof(Canvas));
+        sceneManager.clickSoundSqueak = new AudioClip { name = "Squeak Down" };
+        sceneManager.releaseSoundSqueak = new AudioClip { name = "Squeak Up" };
+        sceneManager.clickSoundNormal = new AudioClip { name = "Click Down" };
+        sceneManager.releaseSoundNormal = new AudioClip { name = "Click Up" };
         Stuff();
         Object<TroopHolder>("Troop Holder").troops = troops.Select(t => new TroopHolder.Troop { prefab = t.gameObject, price = 10, cooldown = 2, shopPrice = 100, startUpgradePrice = 100 }).ToArray();
         Achievements();
     }
+
+    // Scenes with just the managers, under each name.
+    public static void Scenes(params string[] names)
+    {
+        foreach (string name in names) Host.Scene(name, () => Core(Troop("Duck", 1)));
+    }
+
+    public static bool Arrive(string scene) => Host.RunUntil(() => Host.ActiveScene == scene, 3);
 
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 }

@@ -27,6 +27,7 @@ namespace UnityEngine.StandIn
             Random.InitState(seed);
             AudioListener.volume = 1;
             Application.targetFrameRate = -1;
+            Application.quit = false;
             QualitySettings.vSyncCount = 1;
             EventSystem.current.pointerOverUI = false;
             GUI.labels.Clear();
@@ -134,11 +135,22 @@ namespace UnityEngine.StandIn
 
         public static bool PointerOverUI { set => EventSystem.current.pointerOverUI = value; }
 
-        // A finger on a button: pointer down to its event triggers, then its click.
-        public static void Click(Button button)
+        // A finger on a button: pointer down to its event triggers, then on release its click.
+        public static void PointerDown(Button button)
         {
             foreach (var trigger in button.GetComponents<EventTrigger>()) trigger.OnPointerDown(new PointerEventData(EventSystem.current));
+        }
+
+        public static void PointerUp(Button button)
+        {
+            foreach (var trigger in button.GetComponents<EventTrigger>()) trigger.OnPointerUp(new PointerEventData(EventSystem.current));
             if (button.interactable && button.enabled) button.onClick.Invoke();
+        }
+
+        public static void Click(Button button)
+        {
+            PointerDown(button);
+            PointerUp(button);
         }
 
         // --- what an engine shows ---
@@ -149,6 +161,8 @@ namespace UnityEngine.StandIn
             animator.state = new AnimatorStateInfo { stateName = name, stateTag = tag, length = length };
 
         public static IReadOnlyList<string> Labels => GUI.labels;
+
+        public static bool HasQuit => Application.quit;
 
         public static IReadOnlyList<AudioClip> OneShots(AudioSource source) => source.oneShots;
 

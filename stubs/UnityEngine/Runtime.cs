@@ -62,10 +62,10 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isQuitting { get; internal set; }
+        internal static bool quit;
         public static void Quit()
         {
-            isQuitting = true;
+            quit = true;
             World.Broadcast("OnApplicationQuit");
         }
     }
