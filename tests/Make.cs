@@ -137,4 +137,5 @@ static class Make
     public static bool Arrive(string scene) => Host.RunUntil(() => Host.ActiveScene == scene, 3);
 
     public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+    public static T Find<T>(Func<T, bool> which) where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(which);
 }
