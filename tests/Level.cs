@@ -66,6 +66,7 @@ static class Level
         var spawner = Make.Object<EnemySpawner>("Enemy Spawner");
         var spawnPoint = new GameObject("Enemy Spawn Point").transform;
         spawnPoint.position = EnemyBasePosition;
+        spawnPoint.rotation = Quaternion.Euler(0, 180, 0);
         spawner.troops = enemy == null ? new EnemySpawner.Troop[0] : new[]
         {
             new EnemySpawner.Troop { prefab = enemy.gameObject, spawnPoint = spawnPoint, resTimeMin = 1000, resTimeMax = 1001, spawnDelay = enemyDelay, maxAllowed = 3 },
@@ -129,6 +130,7 @@ static class Level
         PlayerPrefs.SetInt("Level", level);
         PlayerPrefs.SetInt("Duck Bux", 300);
         PlayerPrefs.SetInt("T1", 1);
+        for (int u = 1; u <= 4; u++) PlayerPrefs.SetInt("U" + u, System.Math.Max(1, PlayerPrefs.GetInt("U" + u)));
         foreach (int t in bought) PlayerPrefs.SetInt("T" + t, 1);
         Host.Open("Level " + level);
         Host.Step();

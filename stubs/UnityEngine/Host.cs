@@ -164,6 +164,9 @@ namespace UnityEngine.StandIn
 
         public static bool HasQuit => Application.quit;
 
+        // The player sends the app to the background.
+        public static void AppPause() => World.Broadcast("OnApplicationPause", true, true);
+
         public static IReadOnlyList<AudioClip> OneShots(AudioSource source) => source.oneShots;
 
         public static int Renders(Camera camera) => camera.renders;
