@@ -386,4 +386,49 @@ public class PlayTests
         Host.AppPause();
         Assert.Equal(0, Time.timeScale);
     }
+
+    [Fact]
+    public void EnemyWavesBossAndBoats()
+    {
+        Setup(Enemy(), 0.1f);
+        Host.Scene("Level 1", () =>
+        {
+            Level.Build(Enemy(), 0.1f);
+            var spawner = Make.Find<EnemySpawner>();
+            spawner.troops[0].resTimeMin = spawner.troops[0].resTimeMax = 1;
+            spawner.troops[0].maxAllowed = 2;
+            spawner.boss = new EnemySpawner.Troop { prefab = Make.Troop("Crane", 102, 9).gameObject, spawnPoint = spawner.troops[0].spawnPoint };
+            spawner.baseHealthForBoss = 10;
+            var boats = new GameObject("Boats", typeof(BoatSelectionController)).GetComponent<BoatSelectionController>();
+            boats.normalBoat = Host.Prefab("Normal Boat", typeof(SpriteRenderer), typeof(BoatBehavior));
+            boats.cannonBoat = Host.Prefab("Cannon Boat", typeof(SpriteRenderer), typeof(BoatBehavior));
+            boats.fastBoat = Host.Prefab("Fast Boat", typeof(SpriteRenderer), typeof(BoatBehavior));
+            Make.Button("Boat Normal Button", null, new Vector3(-4, -7, 0));
+            Make.Button("Boat Fast Button", null, new Vector3(0, -7, 0));
+        });
+        Level.Open();
+        Level.TapButton("Boat Fast Button");
+        Level.Play();
+        Host.Run(6);
+        Assert.Equal(2, Level.Spawned(101).Length);
+        Assert.Equal(2, Object.FindObjectsOfType<BoatBehavior>().Length);
+
+        Level.Game.money = 100;
+        Level.TapButton("Duck Button");
+        Assert.Equal(65, Level.Game.money, 0);
+        var duck = Level.Spawned(1).Single();
+        Host.Step();
+        var boat = Object.FindObjectsOfType<BoatBehavior>().Single(b => b.target == duck);
+        Assert.Equal("Fast Boat(Clone)", boat.name);
+        Assert.Equal(2 * 1.3f, duck.speed, 3);
+        Host.Run(0.5f);
+        Assert.Equal(duck.transform.position.x, boat.transform.position.x, 1);
+
+        Assert.Empty(Level.Spawned(102));
+        Level.Troop("Enemy Base").TakeDamage(15, duck.gameObject);
+        Host.Run(0.5f);
+        Level.Troop("Enemy Base").TakeDamage(1, duck.gameObject);
+        Host.Run(0.5f);
+        Assert.Single(Level.Spawned(102));
+    }
 }
