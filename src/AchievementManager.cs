@@ -265,7 +265,7 @@ public partial class AchievementManager : MonoBehaviour
                 }
                 break;
             case 3: //earn amount of money
-                if (PlayerPrefs.GetInt("Money Gained") >= PlayerPrefs.GetInt("Money Amount"))
+                if (PlayerPrefs.GetInt("Money Gained") >= PlayerPrefs.GetInt("DC Amount"))
                 {
                     UnlockDailyAchievement();
                 }
