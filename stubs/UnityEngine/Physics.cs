@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: 3D ray casts against box colliders, and 2D bodies with overlap
-// contacts (no gravity and no collision response: bodies move by their velocity only).
+// contacts (no gravity and no collision response: bodies move by their velocity only, kinematic
+// ones too, and forces change only the velocity of dynamic ones).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,8 +91,8 @@ namespace UnityEngine
         public RigidbodyConstraints2D constraints;
         public RigidbodySleepMode2D sleepMode = RigidbodySleepMode2D.StartAwake;
 
-        public void AddForce(Vector2 force) => velocity += force / mass * Time.fixedDeltaTime;
-        public void AddTorque(float torque) => angularVelocity += torque / mass * Time.fixedDeltaTime * Mathf.Rad2Deg;
+        public void AddForce(Vector2 force) { if (!isKinematic) velocity += force / mass * Time.fixedDeltaTime; }
+        public void AddTorque(float torque) { if (!isKinematic) angularVelocity += torque / mass * Time.fixedDeltaTime * Mathf.Rad2Deg; }
     }
 
     public class Collision2D
@@ -171,7 +172,6 @@ namespace UnityEngine
         {
             foreach (var r in World.FindAll<Rigidbody2D>().ToList())
             {
-                if (r.isKinematic) continue;
                 Vector3 p = r.transform.position;
                 r.transform.position = new Vector3(
                     (r.constraints & RigidbodyConstraints2D.FreezePositionX) != 0 ? p.x : p.x + r.velocity.x * dt,
