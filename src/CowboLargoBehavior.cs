@@ -84,7 +84,7 @@ public partial class CowboLargoBehavior : MonoBehaviour
 	void KnockbackEnemies () {
 		foreach (var i in FindObjectsOfType<TroopBehavior>()) {
 			if (i == tB || i.isBase || Mathf.Abs(i.transform.position.x - transform.position.x) > 5)
-				break;
+				continue;
 
 			i.knockAmount--;
 			StartCoroutine(i.KnockBack());

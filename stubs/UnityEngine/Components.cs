@@ -94,6 +94,7 @@ namespace UnityEngine
         public Vector3 GetPosition(int index) => positions[index];
     }
 
+    [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
         public bool emitting = true;

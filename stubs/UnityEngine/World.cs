@@ -38,6 +38,8 @@ namespace UnityEngine
             c.go = g;
             g.components.Add(c);
             if (type.Assembly != typeof(World).Assembly) Cloner.InitSerialized(c);
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (!g.components.Any(x => r.type.IsInstanceOfType(x))) AddComponent(g, r.type);
             if (c is MonoBehaviour mb && g.inScene) { behaviours.Add(mb); Wake(mb); }
             return c;
         }
