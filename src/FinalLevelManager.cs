@@ -87,8 +87,9 @@ public partial class FinalLevelManager : MonoBehaviour {
 
     IEnumerator MoveBlackBars()
     {
-        // Both bars are eased off screen, to ±700, then the canvas holding them is hidden.
-        while(topBar.localPosition.y < 700)
+        // Both bars are eased off screen toward ±700; the ease never lands on 700 exactly, so the
+        // canvas holding them is hidden once the top bar is within 1 of it.
+        while(topBar.localPosition.y < 699)
         {
             topBar.localPosition = Vector3.Lerp(topBar.localPosition, new Vector3(0, 700, 0), 3 * Time.deltaTime);
             bottomBar.localPosition = Vector3.Lerp(bottomBar.localPosition, new Vector3(0, -700, 0), 3 * Time.deltaTime);
