@@ -50,7 +50,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         [NonSerialized] internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        [NonSerialized] internal AnimatorStateInfo state;
+        internal AnimatorStateInfo state;
         public float speed = 1;
         public RuntimeAnimatorController runtimeAnimatorController;
 
