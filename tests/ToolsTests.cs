@@ -47,11 +47,12 @@ public class ToolsTests
         var fps = Make.Object<FPSDisplay>("FPS");
         fps.resWidth = 64;
         fps.resHeight = 32;
-        Host.Step();
-        Assert.Equal(" 60 fps", Host.Labels.Single());
+        Host.Step(0.25f);
+        Assert.Equal(" 4 fps", Host.Labels.Single());
 
         string home = Path.Combine(Path.GetTempPath(), "fps-" + Guid.NewGuid());
         string oldHome = Environment.GetEnvironmentVariable("HOME");
+        Directory.CreateDirectory(Path.Combine(home, "Desktop"));
         Environment.SetEnvironmentVariable("HOME", home);
         try
         {
@@ -83,7 +84,7 @@ public class ToolsTests
         PlayerPrefs.SetInt("L9", 1);
         Make.Find<ButtonManager>().Area2();
         Assert.Equal(133, PlayerPrefs.GetInt("Money"));
-        Assert.Equal(new[] { 1, 1, 1, 6, 0 }, new[] { "L1S", "L3S", "L5", "T4", "L9" }.Select(PlayerPrefs.GetInt));
+        Assert.Equal(new[] { 1, 1, 1, 1, 0 }, new[] { "L1S", "L3S", "L5", "Started", "L9" }.Select(PlayerPrefs.GetInt));
         Assert.Equal(new[] { 1, 1, 1, 7, 7, 7 }, new[] { "T2", "T3", "T15", "T7", "T8", "T9" }.Select(PlayerPrefs.GetInt));
         Assert.True(Make.Arrive("Level 4"));
 
@@ -119,10 +120,12 @@ public class ToolsTests
         decor.landDecorPresets = new[] { Host.Prefab("Trees"), Host.Prefab("Rocks") };
         decor.spawnPoint = new Vector3(50, 0, 0);
         decor.spawn = true;
-        Host.Run(2.9f);
-        var names = Object.FindObjectsOfType<Transform>().Where(t => t.name.EndsWith("(Clone)")).Select(t => t.name).ToArray();
-        Assert.Equal(new[] { "Rocks(Clone)", "Trees(Clone)", "Rocks(Clone)" }, names);
-        Assert.All(Object.FindObjectsOfType<Transform>().Where(t => t.name.EndsWith("(Clone)")), t => Assert.True(t.position.x < 65));
+        string[] Decor() => UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name.EndsWith("(Clone)")).Select(t => t.name).ToArray();
+        Host.Run(1.5f);
+        Assert.Equal(new[] { "Rocks(Clone)", "Trees(Clone)" }, Decor());
+        Host.Run(1.4f);
+        Assert.Equal(new[] { "Trees(Clone)", "Rocks(Clone)" }, Decor());
+        Assert.All(UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name.EndsWith("(Clone)")), t => Assert.True(t.position.x < 65));
 
         var piece = Host.Prefab("Boat", typeof(Animator));
         Host.SetState(piece.GetComponent<Animator>(), "Sail", null, 5);
