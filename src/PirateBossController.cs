@@ -205,6 +205,7 @@ public partial class SoldierGrenadeBehavior : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        delay -= Time.deltaTime;
         if (tB.isAttacking && delay <= 0)
         {
             delay = 0.5f;

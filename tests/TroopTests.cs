@@ -204,4 +204,53 @@ public class TroopTests
         Assert.True(close.GetComponent<Rigidbody2D>().velocity.y > 4);
         Assert.True(far.GetComponent<Rigidbody2D>().velocity.y < 1);
     }
+
+    [Fact]
+    public void MoreSpecialTroops()
+    {
+        Field();
+        var miner = Spawn<MinerDuckBehavior>("Miner", 8, Vector3.zero, t => { t.gameObject.AddComponent<BoxCollider2D>(); Host.Child(t.gameObject, "Square"); });
+        Host.Step();
+        Assert.False(miner.GetComponent<BoxCollider2D>().enabled);
+        Troop("Monkey", 9, new Vector3(6, 0, 0));
+        Assert.True(Host.RunUntil(() => miner.GetComponent<Animator>().GetBool("emerge"), 5));
+        Assert.True(miner.GetComponent<BoxCollider2D>().enabled);
+        Host.Run(1.1f);
+        Assert.False(miner.transform.Find("Square").gameObject.activeSelf);
+
+        Spawn<BomberDuckBehavior>("Bomber", 8, new Vector3(20, 0, 0), t => { t.tag = "Bomber Powerup"; t.GetComponent<BomberDuckBehavior>().explosion = Make.Effect("Boom"); });
+        var victim = Troop("Monkey", 9, new Vector3(21, 0, 0));
+        Host.Run(0.6f);
+        Assert.True(victim.health <= 0);
+        Assert.Null(GameObject.FindGameObjectWithTag("Bomber Powerup"));
+
+        var sage = Spawn<SageDuckBehavopr>("Sage", 8, new Vector3(40, 0, 0));
+        Troop("Weak", 9, new Vector3(41, 0, 0));
+        var strong = Spawn<TroopBehavior>("Strong", 9, new Vector3(41.2f, 0, 0), t => t.attack = 50);
+        Host.Run(0.5f);
+        Assert.Equal(strong.gameObject, sage.GetComponent<TroopBehavior>().target);
+
+        var soldier = Spawn<SoldierGrenadeBehavior>("Soldier", 9, new Vector3(60, 0, 0), t =>
+        {
+            Host.Child(t.gameObject, "Grenade Point");
+            t.GetComponent<SoldierGrenadeBehavior>().grenade = Host.Prefab("Grenade", typeof(Rigidbody2D));
+        });
+        soldier.GetComponent<TroopBehavior>().isAttacking = true;
+        Host.Run(1.1f);
+        Assert.Equal(3, Object.FindObjectsOfType<Rigidbody2D>().Count(r => r.name == "Grenade(Clone)"));
+
+        var airship = Spawn<BombAirshipBehavior>("Airship", 9, new Vector3(80, 0, 0), t => t.GetComponent<BombAirshipBehavior>().bomb = Make.Effect("Air Bomb"));
+        airship.GetComponent<TroopBehavior>().isAttacking = true;
+        Host.Run(2.1f);
+        Assert.Equal(3, Object.FindObjectsOfType<Transform>().Count(x => x.name == "Air Bomb(Clone)"));
+
+        var duck = Troop("Duck", 8, new Vector3(100, 0, 0));
+        Spawn<CowboLargoBehavior>("Cowbo Largo", 9, new Vector3(102, 0, 0));
+        var barrel = new GameObject("Barrel", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(BarrelController));
+        barrel.GetComponent<CircleCollider2D>().isTrigger = true;
+        barrel.transform.position = new Vector3(100, 0, 0);
+        Host.Run(0.3f);
+        Assert.Equal(5, duck.health, 0);
+        Assert.Empty(Host.Errors);
+    }
 }
