@@ -119,6 +119,14 @@ static class Level
         Host.Child(s.bux, "Coin", typeof(BoxCollider));
     }
 
+    // A fresh world with "Level 1" and the level selection to go back to.
+    public static void Setup(TroopBehavior enemy = null, float enemyDelay = 1000)
+    {
+        Host.Reset();
+        Host.Scene("Level 1", () => Build(enemy, enemyDelay));
+        Make.Scenes("Play!");
+    }
+
     public static GameManager Game => Make.Find<GameManager>();
     public static TroopBehavior Troop(string name) => GameObject.Find(name).GetComponent<TroopBehavior>();
     public static TroopBehavior[] Spawned(int troopNum) => Object.FindObjectsOfType<TroopBehavior>().Where(t => t.troopNum == troopNum && !t.isBase).ToArray();

@@ -6,19 +6,12 @@ using Xunit;
 
 public class LevelTests
 {
-    static void Setup(TroopBehavior enemy = null, float enemyDelay = 1000)
-    {
-        Host.Reset();
-        Host.Scene("Level 1", () => Level.Build(enemy, enemyDelay));
-        Make.Scenes("Play!");
-    }
-
     static GameObject Slot(int n) => GameObject.Find("Slot " + n);
 
     [Fact]
     public void DucksGoIntoSlotsAndOutAgainBeforeTheStart()
     {
-        Setup();
+        Level.Setup();
         Level.Open(1, 2);
         Assert.True(Make.Find<DuckSelectionController>().GetComponent<Canvas>().enabled);
         Assert.True(GameObject.Find("Canvas").GetComponent<Canvas>().enabled);
@@ -49,7 +42,7 @@ public class LevelTests
     [Fact]
     public void SelectionWarningsDialogueAndBoats()
     {
-        Setup();
+        Level.Setup();
         Host.Scene("Level 1", () =>
         {
             Level.Build();
@@ -106,19 +99,12 @@ public class PlayTests
         return enemy;
     }
 
-    static void Setup(TroopBehavior enemy = null, float enemyDelay = 1000)
-    {
-        Host.Reset();
-        Host.Scene("Level 1", () => Level.Build(enemy, enemyDelay));
-        Make.Scenes("Play!");
-    }
-
     static Text BoardText(string name) => GameObject.Find("Win Board(Clone)").transform.Find("Canvas").Find(name).GetComponent<Text>();
 
     [Fact]
     public void ALevelIsWonWithASpawnedDuck()
     {
-        Setup();
+        Level.Setup();
         Level.Open();
         Level.Play();
         Assert.True(GameObject.Find("Upgrade Panel").activeSelf);
@@ -165,7 +151,7 @@ public class PlayTests
     [Fact]
     public void ALevelIsLostWhenTheMothershipFalls()
     {
-        Setup(Enemy(), 0.5f);
+        Level.Setup(Enemy(), 0.5f);
         Level.Open();
         Level.Play();
         Assert.True(Host.RunUntil(() => Level.Spawned(101).Length == 1, 2));
@@ -190,7 +176,7 @@ public class PlayTests
     [Fact]
     public void SpawnRefusalsAndUpgradePoints()
     {
-        Setup();
+        Level.Setup();
         Host.Scene("Level 1", () =>
         {
             Level.Build();
@@ -253,7 +239,7 @@ public class PlayTests
     [Fact]
     public void WinPayoutsUnlocksAndStars()
     {
-        Setup();
+        Level.Setup();
         Host.Scene("Level 1", () =>
         {
             Level.Build();
@@ -285,7 +271,7 @@ public class PlayTests
     [Fact]
     public void EnemiesAreKnockedBackDieAndDropBux()
     {
-        Setup(Enemy(), 0.5f);
+        Level.Setup(Enemy(), 0.5f);
         Level.Open();
         Level.Play();
         Assert.True(Host.RunUntil(() => Level.Spawned(101).Length == 1, 2));
@@ -331,7 +317,7 @@ public class PlayTests
     [Fact]
     public void CameraZoomsAndPansWhilePlaying()
     {
-        Setup();
+        Level.Setup();
         Level.Open();
         var camera = Camera.main;
         float unzoomed = camera.orthographicSize;
@@ -354,7 +340,7 @@ public class PlayTests
     [Fact]
     public void PauseFreezesTheLevelUntilResumed()
     {
-        Setup();
+        Level.Setup();
         Level.Open();
         Level.Play();
         var buttons = Make.Find<ButtonManager>();
@@ -390,7 +376,7 @@ public class PlayTests
     [Fact]
     public void EnemyWavesBossAndBoats()
     {
-        Setup(Enemy(), 0.1f);
+        Level.Setup(Enemy(), 0.1f);
         Host.Scene("Level 1", () =>
         {
             Level.Build(Enemy(), 0.1f);
