@@ -31,6 +31,8 @@ namespace UnityEngine.StandIn
             QualitySettings.vSyncCount = 1;
             EventSystem.current.pointerOverUI = false;
             GUI.labels.Clear();
+            NetworkManager.singleton = null;
+            NetworkServer.active = false;
         }
 
         public static void Scene(string name, Action build) => SceneManagement.SceneManager.builders[name] = build;

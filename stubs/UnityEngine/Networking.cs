@@ -31,7 +31,7 @@ namespace UnityEngine.Networking
 
     public class NetworkManager : MonoBehaviour
     {
-        public static NetworkManager singleton { get; private set; }
+        public static NetworkManager singleton { get; internal set; }
         public NetworkMatch matchMaker;
         public GameObject playerPrefab;
         public bool isNetworkActive { get; private set; }
