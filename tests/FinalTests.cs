@@ -152,6 +152,20 @@ public class FinalTests
     }
 
     [Fact]
+    public void BackgroundFlipsNowAndThen()
+    {
+        Host.Reset();
+        var background = new GameObject("Background", typeof(FinalBackgroundBehavior)).transform;
+        Host.Step();
+        float facing = background.eulerAngles.y;
+        Assert.True(Host.RunUntil(() => background.eulerAngles.y != facing, 8.1f));
+        facing = background.eulerAngles.y;
+        Host.Run(3.9f);
+        Assert.Equal(facing, background.eulerAngles.y);
+        Assert.True(Host.RunUntil(() => background.eulerAngles.y != facing, 4.2f));
+    }
+
+    [Fact]
     public void CreditsScrollThenOfferTheWayOut()
     {
         Host.Reset();

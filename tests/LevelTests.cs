@@ -223,6 +223,10 @@ public class PlayTests
         Assert.Equal(300, Level.Game.maxMoney);
         Assert.Equal("NOPE.", GameObject.Find("Upgrade Button").transform.Find("Text").GetComponent<Text>().text);
         Assert.True(GameObject.Find("Max Text").GetComponentInChildren<Text>().enabled);
+
+        Host.Press(KeyCode.F);
+        Assert.Equal(10000, Level.Game.maxMoney);
+        Assert.Equal(0, Make.Find<TroopHolder>().troops[0].cooldown);
     }
 
     // Plays the level to a win by breaking the enemy base, with the Mothership hit or not.

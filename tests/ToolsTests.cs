@@ -135,5 +135,15 @@ public class ToolsTests
         Assert.Equal(new Vector3(-30, 5, 0), GameObject.Find("Boat(Clone)").transform.position);
         Host.Run(5);
         Assert.Null(GameObject.Find("Boat(Clone)"));
+
+        var log = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(log);
+        var probe = new GameObject("Probe", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Testing));
+        probe.GetComponent<BoxCollider2D>().isTrigger = true;
+        new GameObject("Visitor", typeof(CircleCollider2D));
+        Host.Run(0.1f);
+        Console.SetOut(console);
+        Assert.Contains("Visitor", log.ToString());
     }
 }
