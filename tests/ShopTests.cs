@@ -52,6 +52,11 @@ public class ShopTests
         Make.Text(Make.Button("Upgrade Button", null, new Vector3(4, 6, 0)).gameObject, "Text");
         Make.Button("Info Button Upgrade", null, new Vector3(6, 6, 0));
         for (int i = 1; i <= 5; i++) new GameObject("Upgrade Point " + i, typeof(Image));
+        new GameObject("Backboard");
+        new GameObject("Page 1");
+        new GameObject("Page 2").transform.localPosition = new Vector3(-20, 0, 0);
+        Make.Button("Arrow_Left", null, new Vector3(-8, 8, 0));
+        Make.Button("Arrow_Right", null, new Vector3(8, 8, 0));
         var board = Make.Object<DescriptionBoard>("Description Board");
         board.nameBox = Make.Text(board.gameObject, "Name");
         board.descriptionBox = Make.Text(board.gameObject, "Description");
@@ -190,6 +195,19 @@ public class ShopTests
         Host.Tap(GameObject.Find("Anvil").transform.position);
         Assert.Equal("CHOOSE A DUCK", text.text);
         Assert.Equal("Dragon Duck", Make.Find<DescriptionBoard>().picture.sprite.name);
+
+        Host.Tap(GameObject.Find("Upgrade Duck 1").transform.position);
+        Make.Find<ButtonManager>().ShowDuckInfoUpgrader();
+        Host.Step();
+        Assert.Equal("Duck", Make.Find<InfoBoxController>().nameText.text);
+        Make.Find<ButtonManager>().NextPage();
+        Assert.Null(Make.Find<DuckSelectionController>().selected);
+        Assert.False(GameObject.Find("Arrow_Right").GetComponent<Button>().interactable);
+        Host.Run(3);
+        Assert.Equal(-20, GameObject.Find("Backboard").transform.localPosition.x, 1);
+        Make.Find<ButtonManager>().PreviousPage();
+        Host.Run(3);
+        Assert.Equal(0, GameObject.Find("Backboard").transform.localPosition.x, 1);
     }
 
     // The "Mechanic": four base upgrades behind level 5.
