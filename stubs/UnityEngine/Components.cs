@@ -60,7 +60,6 @@ namespace UnityEngine
         public void SetFloat(string n, float v) => parameters[n] = v;
         public float GetFloat(string n) => parameters.TryGetValue(n, out var v) && v is float f ? f : 0;
         public void SetInteger(string n, int v) => parameters[n] = v;
-        public int GetInteger(string n) => parameters.TryGetValue(n, out var v) && v is int i ? i : 0;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => state;
     }
 
@@ -125,11 +124,10 @@ namespace UnityEngine
         public float pitch = 1;
         public bool playOnAwake = true;
         [NonSerialized] internal bool playing;
-        [NonSerialized] internal readonly List<AudioClip> oneShots = new List<AudioClip>();
         public bool isPlaying => playing;
         public void Play() => playing = clip != null;
         public void Stop() => playing = false;
-        public void PlayOneShot(AudioClip c) => oneShots.Add(c);
+        public void PlayOneShot(AudioClip c) => playing |= c != null;
     }
 
     public class AudioListener : Behaviour

@@ -87,7 +87,7 @@ namespace UnityEngine.StandIn
         public static void MouseDown(Vector2 screen)
         {
             Input.mousePosition = screen;
-            Input.mouseDown[0] = Input.mouseHeld[0] = true;
+            Input.mouseDown[0] = true;
         }
 
         public static void MouseMove(Vector2 screen) => Input.mousePosition = screen;
@@ -96,7 +96,6 @@ namespace UnityEngine.StandIn
         {
             Input.mousePosition = screen;
             Input.mouseUp[0] = true;
-            Input.mouseHeld[0] = false;
         }
 
         // A press and a release at a world point, a frame each.
@@ -169,11 +168,7 @@ namespace UnityEngine.StandIn
         // The player sends the app to the background.
         public static void AppPause() => World.Broadcast("OnApplicationPause", true, true);
 
-        public static IReadOnlyList<AudioClip> OneShots(AudioSource source) => source.oneShots;
-
         public static int Renders(Camera camera) => camera.renders;
-
-        public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
 
         // A second player joining the host's match, in this process.
         public static GameObject JoinRemotePlayer() => NetworkManager.singleton.AddPlayer(false);

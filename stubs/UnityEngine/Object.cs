@@ -142,7 +142,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => World.StartCoroutine(this, routine);
         public void StopCoroutine(IEnumerator routine) => World.routines.RemoveAll(r => r.owner == this && r.stack.Contains(routine));
         public void StopCoroutine(Coroutine routine) => World.routines.Remove(routine);
-        public void StopAllCoroutines() => World.routines.RemoveAll(r => r.owner == this);
         public void Invoke(string methodName, float time) => World.invokes.Add(new World.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = -1 });
         public void InvokeRepeating(string methodName, float time, float repeatRate) => World.invokes.Add(new World.Invocation { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
         public void CancelInvoke() => World.invokes.RemoveAll(i => i.owner == this);

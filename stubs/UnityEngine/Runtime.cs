@@ -21,7 +21,6 @@ namespace UnityEngine
     public struct Touch
     {
         public int fingerId { get; set; }
-        public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -29,14 +28,13 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        internal static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
+        internal static readonly bool[] mouseDown = new bool[3], mouseUp = new bool[3];
         internal static readonly List<Touch> touches = new List<Touch>();
         public static Vector3 mousePosition { get; internal set; }
         public static int touchCount => touches.Count;
         public static Touch GetTouch(int index) => touches[index];
         public static bool GetMouseButtonDown(int button) => mouseDown[button];
         public static bool GetMouseButtonUp(int button) => mouseUp[button];
-        public static bool GetMouseButton(int button) => mouseHeld[button];
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
@@ -50,7 +48,7 @@ namespace UnityEngine
             down.Clear(); up.Clear();
             for (int i = 0; i < 3; i++) mouseDown[i] = mouseUp[i] = false;
         }
-        internal static void Reset() { EndFrame(); held.Clear(); touches.Clear(); Array.Clear(mouseHeld, 0, 3); mousePosition = Vector3.zero; }
+        internal static void Reset() { EndFrame(); held.Clear(); touches.Clear(); mousePosition = Vector3.zero; }
     }
 
     public static class Screen
@@ -80,7 +78,6 @@ namespace UnityEngine
         static readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         public static int GetInt(string key) => ints.TryGetValue(key, out int v) ? v : 0;
         public static void SetInt(string key, int value) => ints[key] = value;
-        public static bool HasKey(string key) => ints.ContainsKey(key);
         public static void DeleteAll() => ints.Clear();
     }
 
