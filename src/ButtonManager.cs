@@ -50,13 +50,13 @@ public partial class ButtonManager : MonoBehaviour
         //get back
         if (IsPressingBack())
         {
-            // These checks are not exclusive: unpausing sets timeScale to 1, so the pause check
-            // below can fire in the same frame and reopen the board.
+            // Unpausing sets timeScale to 1, so the pause check is an else: one press either
+            // resumes or pauses.
             if (Time.timeScale == 0)
             {
                 UnpauseGame();
             }
-            if (FindObjectOfType<GameManager>() && Time.timeScale == 1)
+            else if (FindObjectOfType<GameManager>() && Time.timeScale == 1)
             {
                 PauseGame();
             }

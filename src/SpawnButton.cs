@@ -31,7 +31,7 @@ public class SpawnButton : MonoBehaviour
         }
 
         GameManager gM = FindObjectOfType<GameManager>();
-        if (slot && gM && gM.gameIsPlaying && Input.GetMouseButtonDown(0))
+        if (slot && gM && gM.gameIsPlaying && !GameObject.FindGameObjectWithTag("Pause Board") && Input.GetMouseButtonDown(0))
         {
             Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             RaycastHit rayhit;

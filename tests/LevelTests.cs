@@ -357,6 +357,10 @@ public class PlayTests
         Assert.Equal(1, PlayerPrefs.GetInt("Paued"));
         Assert.Equal(0.3f, Level.Game.GetComponent<AudioSource>().volume);
         Assert.NotNull(GameObject.FindGameObjectWithTag("Pause Board"));
+        Level.Game.money = 50;
+        Level.TapButton("Duck Button");
+        Assert.Empty(Level.Spawned(1));
+        Assert.Equal(50, Level.Game.money);
 
         buttons.UnpauseGame();
         Host.Step();
@@ -372,6 +376,12 @@ public class PlayTests
         Host.Step();
         Assert.Equal(1, Time.timeScale);
         Assert.Null(Make.Find<PauseMenu>());
+        Host.Press(KeyCode.Escape);
+        Host.Step();
+        Host.Press(KeyCode.Escape);
+        Host.Step();
+        Assert.Equal(1, Time.timeScale);
+        Assert.Null(GameObject.FindGameObjectWithTag("Pause Board"));
 
         Host.AppPause();
         Assert.Equal(0, Time.timeScale);
