@@ -202,10 +202,18 @@ public partial class BruteBehavior : MonoBehaviour
 
         yield return new WaitForSeconds(0.2f);
 
-        // This loop ends only when the size is exactly 18, then the camera returns to where it was
-        // before the zoom.
+        // The camera returns to where it was before the zoom; as above, it is snapped once the size
+        // is within 0.01 of 18, since the Lerp alone would stall just short of it.
         while (Camera.main.orthographicSize != 18)
         {
+            if (Mathf.Abs(Camera.main.orthographicSize - 18) < 0.01f)
+            {
+                Camera.main.orthographicSize = 18;
+                Camera.main.transform.position = savedPos;
+                Camera.main.transform.rotation = Quaternion.identity;
+                Time.timeScale = 1;
+            }
+
             Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, savedPos, Time.deltaTime * 20);
             Camera.main.orthographicSize = Mathf.Lerp(Camera.main.orthographicSize, 18, Time.deltaTime * 20);
             Camera.main.transform.rotation = Quaternion.Lerp(Camera.main.transform.rotation, Quaternion.identity, Time.deltaTime * 20);

@@ -92,12 +92,10 @@ public partial class CowboLargoBehavior : MonoBehaviour
 	}
 
 	void SpawnBarrel () {
-		// The barrel is thrown down and to the left immediately. The field is cleared once it has
-		// been launched.
+		// The barrel is thrown down and to the left immediately.
 		barrel = Instantiate (barrelPrefab, barrelSpot.position, Quaternion.identity);
 		barrel.GetComponent<Animator>().SetBool("doTheGo", true);
 		barrel.GetComponent<Rigidbody2D>().AddForce(new Vector2(-1000, -600));
-		barrel = null;
 	}
 
 	void KickBarrel () {

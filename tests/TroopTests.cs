@@ -203,6 +203,19 @@ public class TroopTests
         Host.Step();
         Assert.True(close.GetComponent<Rigidbody2D>().velocity.y > 4);
         Assert.True(far.GetComponent<Rigidbody2D>().velocity.y < 1);
+        cowbo.barrelSpot = cowbo.transform;
+        cowbo.barrelPrefab = Host.Prefab("Barrel", typeof(Animator), typeof(Rigidbody2D));
+        cowbo.SendMessage("SpawnBarrel");
+        var thrown = GameObject.Find("Barrel(Clone)").GetComponent<Rigidbody2D>().velocity;
+        cowbo.SendMessage("KickBarrel");
+        Assert.NotEqual(thrown, GameObject.Find("Barrel(Clone)").GetComponent<Rigidbody2D>().velocity);
+        Camera.main.gameObject.AddComponent<TouchControlCamera>();
+        brute.GetComponent<TroopBehavior>().speed = 0;
+        brute.SendMessage("Zoom");
+        Host.Run(5);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(18f, Camera.main.orthographicSize);
+        Assert.Empty(Host.Errors);
     }
 
     [Fact]
