@@ -31,6 +31,13 @@ public class MultiplayerPlayerController : NetworkBehaviour
         RaycastHit rayhit;
         if (Physics.Raycast(ray, out rayhit) && rayhit.collider.GetComponent<SpawnButton>() && rayhit.collider.GetComponent<SpawnButton>().slot)
         {
+            // The price and cooldown are checked and paid here, on the player's own controller,
+            // which holds its money; the command only spawns.
+            TroopHolder.Troop t = troops[rayhit.collider.GetComponent<SpawnButton>().troopNumber - 1];
+            if (t.spawnDelay > 0 || t.price > money)
+                return;
+            money -= t.price;
+            t.spawnDelay = t.cooldown;
             CallCmdSpawnTroop(rayhit.collider.GetComponent<SpawnButton>().troopNumber);
         }
     }
@@ -83,11 +90,11 @@ public class MultiplayerPlayerController : NetworkBehaviour
     void CmdSpawnTroop(int troopNumber)
     {
         TroopHolder.Troop t = troops[troopNumber - 1];
-        if (t.spawnDelay > 0 || t.price > money)
-            return;
-        money -= t.price;
-        t.spawnDelay = t.cooldown;
-        GameObject troop = Instantiate(t.prefab, GameObject.Find(t.airTroop ? "Air Duck Pos" : "Ground Duck Pos").transform.position, Quaternion.identity);
+        Vector3 position = GameObject.Find(t.airTroop ? "Air Duck Pos" : "Ground Duck Pos").transform.position;
+        // A remote player's duck stands mirrored on that player's side, facing the host.
+        if (!isLocalPlayer)
+            position.x = -position.x;
+        GameObject troop = Instantiate(t.prefab, position, isLocalPlayer ? Quaternion.identity : Quaternion.Euler(0, 180, 0));
         NetworkServer.Spawn(troop);
         troop.SendMessage("SetLayerMulti");
     }

@@ -109,6 +109,11 @@ public class MultiplayerTests
         Assert.Equal(money - 10, local.money, 0);
         Host.Run(0.2f);
         Assert.Equal(8, duck.gameObject.layer);
+        remote.CallCmdSpawnTroop(1);
+        var remoteDuck = Level.Spawned(1).Single(d => d != duck);
+        Assert.True(remoteDuck.transform.position.x > 0);
+        Host.Run(0.2f);
+        Assert.Equal(9, remoteDuck.gameObject.layer);
 
         var monkey = Object.Instantiate(Make.Troop("Monkey", 101), new Vector3(6, 0, 0), Quaternion.identity);
         monkey.SendMessage("SetLayerMulti");
