@@ -108,6 +108,10 @@ public class MinigameTests
             Assert.True(Vector3.Distance(point, manager.crosshair.transform.position) < 0.01f);
         }
         Assert.Equal(20, bullet.GetComponent<Rigidbody>().velocity.z);
+        Vector3 start = bullet.transform.position;
+        Host.Run(0.1f);
+        Assert.True(Vector3.Distance(bullet.transform.position, start) > 1);
+        Assert.Equal(bullet.transform.forward, (bullet.transform.position - start).normalized);
         Assert.Equal(bullet.transform.position, bullet.GetComponent<LineRenderer>().GetPosition(0));
     }
 }

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: 3D ray casts against box colliders, and 2D bodies with overlap
-// contacts (no gravity and no collision response: bodies move by their velocity only, kinematic
-// ones too, and forces change only the velocity of dynamic ones).
+// Stand-in for the Unity engine: 3D ray casts against box colliders, 3D bodies that the world's fixed
+// step moves by their velocity unless kinematic, and 2D bodies with overlap contacts (no gravity and
+// no collision response: bodies move by their velocity only, kinematic 2D ones too, and forces change
+// only the velocity of dynamic ones).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -267,6 +267,8 @@ namespace UnityEngine
                 Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
                 Broadcast("FixedUpdate");
                 Physics2D.Step(Time.fixedDeltaTime);
+                foreach (var r in FindAll<Rigidbody>().Where(r => !r.isKinematic).ToList())
+                    r.transform.position += r.velocity * Time.fixedDeltaTime;
             }
             Time.deltaTime = delta;
             Broadcast("Update");
