@@ -81,12 +81,12 @@ public partial class AchievementManager : MonoBehaviour
         // calendar day changes, including after several days away.
         if (System.DateTime.Now.Date.Day != PlayerPrefs.GetInt("DoW"))
         {
-            PlayerPrefs.SetInt("DoW", System.DateTime.Now.Date.Day);
-            // With several managers in the scene, only the one on the Canvas rolls the challenge,
-            // so the draw happens once per day rather than once per manager.
+            // With several managers in the scene, only the one on the Canvas rolls the challenge
+            // and stores the day, so the draw happens once per day rather than once per manager.
             if (FindObjectsOfType<AchievementManager>().Length == 1 || (FindObjectsOfType<AchievementManager>().Length > 1 && 
                 GetComponent<Canvas>()))
             {
+                PlayerPrefs.SetInt("DoW", System.DateTime.Now.Date.Day);
                 NewDailyChallenge();
             }
         }
@@ -160,11 +160,16 @@ public partial class AchievementManager : MonoBehaviour
         }
 
         // Challenge 6 needs a target troop. The loop rerolls until it finds a troop whose "T"
-        // level (1-based key) is 5 or lower, and it never ends if none qualifies.
+        // level (1-based key) is 5 or lower; it is skipped when none qualifies.
         if (d == 6)
         {
             int r = Random.Range(0, FindObjectOfType<TroopHolder>().troops.Length);
-            while (PlayerPrefs.GetInt("T" + (r+1)) > 5)
+            bool anyOwned = false;
+            for (int i = 1; i <= FindObjectOfType<TroopHolder>().troops.Length; i++)
+            {
+                anyOwned |= PlayerPrefs.GetInt("T" + i) <= 5;
+            }
+            while (anyOwned && PlayerPrefs.GetInt("T" + (r+1)) > 5)
             {
                 r = Random.Range(0, FindObjectOfType<TroopHolder>().troops.Length);
             }
@@ -426,9 +431,8 @@ public partial class AchievementManager : MonoBehaviour
         notif.transform.GetChild(0).Find("Reward").GetComponent<Text>().text = "+" + reward + " DUCK BUCKS";
         notif.transform.GetChild(0).Find("Image").GetComponent<Image>().sprite = image;
 
-        // This depends on the current challenge, not on the notice, so any notice shown while
-        // challenge 6 is active also gets the troop picture.
-        if (PlayerPrefs.GetInt("DC") == 6)
+        // Only the daily challenge's own notice gets the troop picture of challenge 6.
+        if (PlayerPrefs.GetInt("DC") == 6 && name == "DAILY CHALLENGE COMPLETE")
         {
             GameObject picture = new GameObject("Picture", typeof(Image));
             Image pic = picture.GetComponent<Image>();

@@ -37,10 +37,8 @@ public partial class BomberDuckBehavior : MonoBehaviour {
     public IEnumerator Explode()
     {
         yield return new WaitForSeconds(0.25f);
-        // The AudioSource is added to the object destroyed a few lines below, so the sound stops
-        // with it.
-        gameObject.AddComponent<AudioSource>().clip = explosionSound;
-        GetComponent<AudioSource>().Play();
+        // The sound plays from its own object, since this one is destroyed a few lines below.
+        AudioSource.PlayClipAtPoint(explosionSound, transform.position);
         Instantiate(explosion, transform.position, Quaternion.identity);
         Destroy(gameObject);
     }

@@ -202,13 +202,6 @@ public partial class ButtonManager : MonoBehaviour
 
     public void StartGame()
     {
-        GameObject bossGameObject = GameObject.Find("Final Boss(Clone)");
-        if (bossGameObject)
-        {
-            bossGameObject.GetComponent<Animator>().enabled = true;
-            bossGameObject.GetComponent<TroopBehavior>().enabled = true;
-        }
-
         bool yep = false;
         //at least one slot must have an assignment
         for (int i = 1; i <= 6; i++)
@@ -222,6 +215,12 @@ public partial class ButtonManager : MonoBehaviour
         {
             Destroy(Instantiate(FindObjectOfType<StuffHolder>().warningBox), 3);
             return;
+        }
+        GameObject bossGameObject = GameObject.Find("Final Boss(Clone)");
+        if (bossGameObject)
+        {
+            bossGameObject.GetComponent<Animator>().enabled = true;
+            bossGameObject.GetComponent<TroopBehavior>().enabled = true;
         }
         // Removing the selection controller is what ends the selection phase and lets the game
         // start.
@@ -324,6 +323,10 @@ public partial class ButtonManager : MonoBehaviour
 
     public void ShowDuckInfoUpgrader()
     {
+        if (!FindObjectOfType<DuckSelectionController>().selected)
+        {
+            return; //nothing selected
+        }
         GameObject board = Instantiate(FindObjectOfType<StuffHolder>().infoBox);
         board.GetComponentInChildren<Canvas>().worldCamera = Camera.main;
         board.GetComponentInChildren<InfoBoxController>().troopNumber = FindObjectOfType<DuckSelectionController>().selected.GetComponentInChildren<SpawnButton>().troopNumber;

@@ -28,8 +28,9 @@ public partial class CannonBehavior : MonoBehaviour
         tB.attCooldown = tB.attDelay;
 
         GameObject newProjectile = Instantiate(projectile, transform.position, transform.rotation);
-        // rotationZ is added on top of the cannon's own rotation to tilt the projectile.
+        // rotationZ is added on top of the cannon's own rotation to tilt the projectile, which is
+        // pushed along its tilted right.
         newProjectile.transform.eulerAngles += new Vector3(0, 0, rotationZ);
-        newProjectile.GetComponent<Rigidbody2D>().AddForce(transform.forward * force);
+        newProjectile.GetComponent<Rigidbody2D>().AddForce(newProjectile.transform.right * force);
     }
 }

@@ -37,8 +37,7 @@ public class CraneBehavior : MonoBehaviour
             // Infinite cooldown keeps the dead crane from attacking again.
             tB.attCooldown = Mathf.Infinity;
         }
-
-        if(tB.target)
+        else if(tB.target)
         {
             a.speed = 1;
             tB.isBase = false;
@@ -66,9 +65,9 @@ public class CraneBehavior : MonoBehaviour
 
                 if(item == null)
                 {
-                    // A destroyed collider stops the whole pass for this frame rather than being
-                    // skipped.
-                    return;
+                    // A destroyed collider is dropped from the list and skipped.
+                    triggers.RemoveAt(i);
+                    continue;
                 }
 
                 item.transform.position = GameObject.Find("HoldPos").transform.position;
@@ -77,6 +76,8 @@ public class CraneBehavior : MonoBehaviour
 
                 StartCoroutine(Throw(item.transform));
                 triggers.Remove(item);
+                // No new pass starts until the throw ends, so a held troop is thrown only once.
+                thrown = true;
             }
         }
 

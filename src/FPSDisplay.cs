@@ -6,8 +6,22 @@ public class FPSDisplay : MonoBehaviour
 {
     bool takeHiResShot = false;
 
-    public int resWidth = Screen.width;
-    public int resHeight = Screen.height;
+    public int resWidth;
+    public int resHeight;
+
+    void Awake()
+    {
+        // The screen size is read here, since the engine does not allow it in field
+        // initializers; a size the scene sets is kept.
+        if (resWidth == 0)
+        {
+            resWidth = Screen.width;
+        }
+        if (resHeight == 0)
+        {
+            resHeight = Screen.height;
+        }
+    }
 
     private void OnGUI()
     {
@@ -62,6 +76,7 @@ public class FPSDisplay : MonoBehaviour
             // Creates the screenshots folder on first use; this does nothing if it already exists.
             Directory.CreateDirectory(Path.GetDirectoryName(filename));
             System.IO.File.WriteAllBytes(filename, bytes);
+            Destroy(screenShot);
             Debug.Log(string.Format("Took screenshot to: {0}", filename));
             takeHiResShot = false;
         }

@@ -127,13 +127,14 @@ public partial class FinalDialogueController : MonoBehaviour
 
     void PlaySound(AudioClip sound)
     {
-        // Each call adds another AudioSource to this object.
+        // Each call adds another AudioSource to this object, removed once its sound has played.
         AudioSource AS = gameObject.AddComponent<AudioSource>();
         AS.playOnAwake = false;
         AS.clip = sound;
         // Pitch varies slightly around its current value, by up to ±0.05.
         AS.pitch += Random.Range(-0.05f, 0.05f);
         AS.Play();
+        Destroy(AS, sound.length / AS.pitch);
     }
 
     void SpawnMechs()

@@ -12,6 +12,6 @@ public class GooseHuntBulletController : MonoBehaviour
     void Update()
     {
         GetComponent<LineRenderer>().SetPosition (0, transform.position);
-        GetComponent<LineRenderer>().SetPosition (1, transform.forward - new Vector3 (0, 0, 1));
+        GetComponent<LineRenderer>().SetPosition (1, transform.position - new Vector3 (0, 0, 1));
     }
 }

@@ -160,6 +160,12 @@ public partial class LevelSelections : MonoBehaviour {
             
             
         }
+
+        // A release anywhere ends the press, so a later release needs a new press on this button.
+        if (Input.GetMouseButtonUp(0))
+        {
+            selectedButton = null;
+        }
     }
 
     GameObject NextLevel()

@@ -10,13 +10,13 @@ public partial class MechaConCloudBehavior : MonoBehaviour
     {
         if (GetComponent<TroopBehavior>().target && GetComponent<TroopBehavior>().target.GetComponent<TroopBehavior>().isBase)
         {
-            // Set but never read in this method; once set it stays 150.
+            // Once set it stays 150.
             additionalForce = 150;
         }
 
         GameObject h = Instantiate(hammerPrefab, hammerImage.position, hammerImage.rotation);
-        // Throw force ranges from 550 to 600 along the hammer's left.
-        h.GetComponent<Rigidbody2D>().AddForce(-h.transform.right * (Random.Range(450f, 500f) + 100f));
+        // Throw force ranges from 550 to 600 along the hammer's left, plus the force for bases.
+        h.GetComponent<Rigidbody2D>().AddForce(-h.transform.right * (Random.Range(450f, 500f) + 100f + additionalForce));
         h.GetComponent<Rigidbody2D>().AddTorque(350);
     }
 }

@@ -7,10 +7,12 @@ public class MechaConstructionBaseBehavior : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Starts a new SendFlying coroutine on every frame while health stays at or below zero.
+        // Starts SendFlying once health is at or below zero; this check then stops, while the
+        // coroutine goes on.
         if(GetComponent<TroopBehavior>().health <= 0)
         {
             StartCoroutine(SendFlying(GetComponent<Rigidbody2D>()));
+            enabled = false;
         }
     }
 

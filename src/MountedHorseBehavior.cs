@@ -18,14 +18,13 @@ public class MountedHorseBehavior : MonoBehaviour
         get { return transform.Find("Sprite").transform.Find("Pivot"); }
     }
 
-    Quaternion startRot
-    {
-        get { return pivot.rotation; }
-    }
+    Quaternion startRot;
 
     // Start is called before the first frame update
     void Start()
     {
+        startRot = pivot.rotation;
+
         // On arrival every non-base troop outside this horse with x above zero is knocked back,
         // loses one knockAmount and takes 3 damage.
         foreach(TroopBehavior asd in FindObjectsOfType<TroopBehavior>())
@@ -99,11 +98,12 @@ public class MountedHorseBehavior : MonoBehaviour
             cowbo.GetComponent<Animator>().SetBool("stop", false);
         }
 
-        if (cowbo.target)
+        // A dismounted rider may be dead and gone while the horse lives on.
+        if (cowbo && cowbo.target)
         {
             cowbo.GetComponent<Animator>().SetBool("stop", false);
         }
-        else if(cowbo.transform.root == transform)
+        else if(cowbo && cowbo.transform.root == transform)
         {
             cowbo.GetComponent<Animator>().SetBool("stop", true);
         }
@@ -111,9 +111,12 @@ public class MountedHorseBehavior : MonoBehaviour
         // On the horse's death the rider is released with physics and knockback turned back on.
         if(tB.health <= 0)
         {
-            cowbo.transform.parent = null;
-            cowbo.GetComponent<Rigidbody2D>().isKinematic = false;
-            cowbo.noKnockback = false;
+            if (cowbo)
+            {
+                cowbo.transform.parent = null;
+                cowbo.GetComponent<Rigidbody2D>().isKinematic = false;
+                cowbo.noKnockback = false;
+            }
             tB.noKnockback = false;
         }
     }

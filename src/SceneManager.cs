@@ -242,7 +242,10 @@ public partial class SceneManager : MonoBehaviour
 
     public void PlayClickSound(bool down, bool squeak)
     {
-        gameObject.AddComponent<AudioSource>();
+        if (!GetComponent<AudioSource>())
+        {
+            gameObject.AddComponent<AudioSource>();
+        }
         if (down)
         {
             GetComponent<AudioSource>().clip = squeak ? clickSoundSqueak : clickSoundNormal;

@@ -15,9 +15,14 @@ public class TitleScreenSpawner : MonoBehaviour
     {
         TroopHolder tH = FindObjectOfType<TroopHolder>();
         // This rerolls until a troop with a "T" value of 5 or less is found. If every troop is
-        // above 5, the loop never ends.
+        // above 5, the reroll is skipped and no duck falls.
         int random = Random.Range(0, tH.troops.Length);
-        while (PlayerPrefs.GetInt("T" + (random + 1)) > 5)
+        bool anyOwned = false;
+        for (int i = 1; i <= tH.troops.Length; i++)
+        {
+            anyOwned |= PlayerPrefs.GetInt("T" + i) <= 5;
+        }
+        while (anyOwned && PlayerPrefs.GetInt("T" + (random + 1)) > 5)
         {
             random = Random.Range(0, tH.troops.Length);
         }

@@ -531,6 +531,7 @@ public partial class TroopBehavior : MonoBehaviour
 				// and health 300 is multiplied by 2 to give 600.
 				attack *= attack / 15f + 1f;
 				health *= health / 300f + 1f;
+				maxHealth = (int)health;
 			}
 		}
 		else
@@ -541,6 +542,7 @@ public partial class TroopBehavior : MonoBehaviour
 				// 15 that is 3, giving 45.
 				attack *= ((PlayerPrefs.GetInt("TM" + troopNum) - 1) * attack) / 15f + 1f;
 				health *= ((PlayerPrefs.GetInt("TM" + troopNum) - 1) * health) / 300f + 1f;
+				maxHealth = (int)health;
 			}
 		}
 	}

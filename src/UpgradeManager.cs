@@ -103,10 +103,10 @@ public partial class UpgradeManager : MonoBehaviour {
         Ray cameraRay = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit cameraRayHit;
 
-        // The button's own name is used as the PlayerPrefs key. This cap at 5 applies only to the
-        // "UM" keys; troop buttons store their level under a different key.
+        // The button's own name is used as the PlayerPrefs key of a "UM" button, capped at 5 here;
+        // troop buttons store their level under their troop's key and are capped below.
         if (Physics.Raycast(cameraRay, out cameraRayHit) && Input.GetMouseButtonDown(0) && cameraRayHit.collider.gameObject.tag == "Button" &&
-            PlayerPrefs.GetInt(cameraRayHit.collider.gameObject.name) < 5 && upgrades > 0)
+            (!cameraRayHit.collider.name.Contains("UM") || PlayerPrefs.GetInt(cameraRayHit.collider.gameObject.name) < 5) && upgrades > 0)
         {
             if (cameraRayHit.collider.name.Contains("UM"))
             {
@@ -123,6 +123,10 @@ public partial class UpgradeManager : MonoBehaviour {
                 // holding the same troop share one level.
                 int troopNum = int.Parse(cameraRayHit.collider.name.Remove(0, 2));
                 troopNum = GameObject.Find("Slot " + troopNum).transform.GetComponentInChildren<SpawnButton>().troopNumber;
+                if (PlayerPrefs.GetInt("TM" + troopNum) >= 5)
+                {
+                    return;
+                }
                 PlayerPrefs.SetInt("TM" + troopNum, PlayerPrefs.GetInt("TM" + troopNum) + 1);
                 for (int i = 1; i <= PlayerPrefs.GetInt("TM" + troopNum); i++)
                 {

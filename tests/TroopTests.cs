@@ -231,7 +231,7 @@ public class TroopTests
         Host.Run(1.1f);
         Assert.False(miner.transform.Find("Square").gameObject.activeSelf);
 
-        Spawn<BomberDuckBehavior>("Bomber", 8, new Vector3(20, 0, 0), t => { t.tag = "Bomber Powerup"; t.GetComponent<BomberDuckBehavior>().explosion = Make.Effect("Boom"); });
+        Spawn<BomberDuckBehavior>("Bomber", 8, new Vector3(20, 0, 0), t => { t.tag = "Bomber Powerup"; t.GetComponent<BomberDuckBehavior>().explosion = Make.Effect("Boom"); t.GetComponent<BomberDuckBehavior>().explosionSound = new AudioClip(); });
         var victim = Troop("Monkey", 9, new Vector3(21, 0, 0));
         Host.Run(0.6f);
         Assert.True(victim.health <= 0);

@@ -128,6 +128,17 @@ namespace UnityEngine
         public void Play() => playing = clip != null;
         public void Stop() => playing = false;
         public void PlayOneShot(AudioClip c) => playing |= c != null;
+
+        // A new object at the point plays the clip and is removed once it has played.
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            var g = new GameObject("One shot audio");
+            g.transform.position = position;
+            var source = g.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.Play();
+            Destroy(g, clip.length);
+        }
     }
 
     public class AudioListener : Behaviour
