@@ -55,7 +55,7 @@ public class AchievementTests
     [Fact]
     public void ADailyChallengeIsRolledOnANewDayAndPaidOnce()
     {
-        Open();
+        Open(() => Board(Make.Achievements()));
         PlayerPrefs.SetInt("DoW", DateTime.Now.Day % 28 + 1);
         PlayerPrefs.SetInt("DC Kills", 9);
         PlayerPrefs.SetInt("DC3", 4);
@@ -80,6 +80,15 @@ public class AchievementTests
         Assert.Equal(50, PlayerPrefs.GetInt("Money"));
         Assert.Equal(1, PlayerPrefs.GetInt("Daily Challenges"));
         Assert.Equal(new[] { "DAILY CHALLENGE COMPLETE" }, Notices());
+
+        PlayerPrefs.SetInt("T1", 6);
+        PlayerPrefs.SetInt("T2", 6);
+        for (int i = 0; i < 100 && PlayerPrefs.GetInt("DC") != 6; i++)
+        {
+            PlayerPrefs.SetInt("DoW", 0);
+            Host.Step();
+        }
+        Assert.Equal(6, PlayerPrefs.GetInt("DC"));
     }
 
     [Fact]
@@ -128,9 +137,8 @@ public class AchievementTests
     }
 
     // The board in "Achievements": a manager with a Canvas, its cards and its stats panel.
-    static void Board()
+    static void Board(AchievementManager a)
     {
-        var a = Make.Find<AchievementManager>();
         a.gameObject.AddComponent<Canvas>();
         a.achievementGroups = new[] { Kills };
         a.achievementGroups[0].images[1] = null;
@@ -163,7 +171,7 @@ public class AchievementTests
     public void TheBoardShowsCardsStatsAndTheDailyChallenge()
     {
         Host.Reset();
-        Host.Scene("Achievements", () => { Make.Core(Make.Troop("Duck", 1), Make.Troop("Ninja Duck", 2)); Board(); });
+        Host.Scene("Achievements", () => { Make.Core(Make.Troop("Duck", 1), Make.Troop("Ninja Duck", 2)); Board(Make.Find<AchievementManager>()); });
         PlayerPrefs.SetInt("Started", 1);
         PlayerPrefs.SetInt("DoW", DateTime.Now.Day);
         PlayerPrefs.SetInt("Kill Tier", 1);

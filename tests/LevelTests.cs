@@ -47,6 +47,7 @@ public class LevelTests
         {
             Level.Build();
             new GameObject("Dialogue", typeof(DialogueController));
+            Object.Instantiate(Make.Troop("Final Boss", 101, 9).gameObject, new Vector3(50, 0, 0), Quaternion.identity);
             Host.Child(GameObject.Find("Duck Buttons"), "Big Duck Button", typeof(Image), typeof(BoxCollider), typeof(SpawnButton)).transform.position = new Vector3(4, -4, 0);
             var big = GameObject.Find("Big Duck Button");
             big.GetComponent<SpawnButton>().troopNumber = 2;
@@ -64,6 +65,7 @@ public class LevelTests
         Assert.True(Make.Find<DuckSelectionController>().GetComponent<Canvas>().enabled);
 
         Make.Find<ButtonManager>().StartGame();
+        Assert.False(GameObject.Find("Final Boss(Clone)").GetComponent<TroopBehavior>().enabled);
         Host.Step();
         Assert.Equal("Warning Box(Clone)", GameObject.Find("Warning Box(Clone)").name);
         Host.Run(3.1f);

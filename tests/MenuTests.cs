@@ -106,6 +106,11 @@ public class MenuTests
         Assert.Equal(60, view.position.x, 0);
         Host.Drag(new Vector2(900, 500), new Vector2(700, 500));
         Assert.Equal(3, PlayerPrefs.GetInt("Area"));
+
+        PlayerPrefs.SetInt("T1", 6);
+        PlayerPrefs.SetInt("T2", 6);
+        Host.Run(9.1f);
+        Assert.DoesNotContain(Object.FindObjectsOfType<SpriteRenderer>(), s => s.sortingLayerName == "Troops");
     }
 
     // The "Play!" scene: levels 1 to 5 on a page, the world's star and the page dots.
@@ -155,6 +160,9 @@ public class MenuTests
 
         Host.Tap(Level(3).transform.position);
         Assert.Equal("Play!", Host.ActiveScene);
+        Host.Drag(Host.ScreenPoint(Level(2).transform.position), Host.ScreenPoint(Level(3).transform.position));
+        Host.Drag(Host.ScreenPoint(Level(1).transform.position), Host.ScreenPoint(Level(2).transform.position));
+        Assert.Equal(0, PlayerPrefs.GetInt("Level"));
         Host.Tap(Level(2).transform.position);
         Assert.Equal(2, PlayerPrefs.GetInt("Level"));
         Assert.Equal(200, PlayerPrefs.GetInt("Duck Bux"));

@@ -113,5 +113,6 @@ public class MinigameTests
         Assert.True(Vector3.Distance(bullet.transform.position, start) > 1);
         Assert.Equal(bullet.transform.forward, (bullet.transform.position - start).normalized);
         Assert.Equal(bullet.transform.position, bullet.GetComponent<LineRenderer>().GetPosition(0));
+        Assert.Equal(bullet.transform.position - new Vector3(0, 0, 1), bullet.GetComponent<LineRenderer>().GetPosition(1));
     }
 }

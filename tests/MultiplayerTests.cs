@@ -147,7 +147,7 @@ public class MultiplayerTests
         Make.Find<ButtonManager>().DestroyFirstSetup();
         Assert.Equal("YOU MUST HAVE AT LEAST ONE DUCK.", Warning.text);
         Host.Run(2.1f);
-        Level.TapButton("Duck Button");
+        Level.TapButton("Soldier Duck Button");
         Host.Run(0.2f);
         Make.Find<ButtonManager>().DestroyFirstSetup();
         Assert.Equal("INPUT A NAME.", Warning.text);
@@ -155,10 +155,10 @@ public class MultiplayerTests
         Make.Find<ButtonManager>().DestroyFirstSetup();
         Host.Step();
 
+        for (int i = 0; i < 6; i++) Level.TapButton("TM1");
+        Assert.Equal(5, PlayerPrefs.GetInt("TM2"));
         for (int i = 0; i < 6; i++) Level.TapButton("UM3");
         Assert.Equal(5, PlayerPrefs.GetInt("UM3"));
-        for (int i = 0; i < 6; i++) Level.TapButton("UM4");
-        Assert.Equal(5, PlayerPrefs.GetInt("UM4"));
         Assert.Equal("UPGRADES REMAINING: 0", GameObject.Find("Remaining").GetComponent<Text>().text);
         Make.Find<MultiMapHolder>().PreviousMap();
         Make.Find<MultiMapHolder>().NextMap();

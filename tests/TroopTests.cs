@@ -148,6 +148,8 @@ public class TroopTests
             var points = Host.Child(t.gameObject, "Explosion Points");
             for (int i = 0; i < 4; i++) Host.Child(points, "Point " + i);
         });
+        Troop("Duck", 8, new Vector3(-1.5f, 0, 0));
+        Assert.True(Host.RunUntil(() => crane.GetComponent<TroopBehavior>().target, 1));
         foreach (var boss in new Component[] { crane, brute, pirate })
         {
             boss.GetComponent<TroopBehavior>().noKnockback = true;
@@ -155,6 +157,7 @@ public class TroopTests
         }
         Host.Run(2.2f);
         Assert.Equal(1, PlayerPrefs.GetInt("Area 1 Boss"));
+        Assert.Equal(0, crane.GetComponent<Animator>().speed);
         Assert.Equal(2, PlayerPrefs.GetInt("Area 2 Boss"));
         Assert.Equal(4, PlayerPrefs.GetInt("Area 4 Boss"));
         Assert.Equal(-2, pirate.GetComponent<Rigidbody2D>().velocity.y);
@@ -169,7 +172,10 @@ public class TroopTests
         new GameObject("Crane_UpperArm");
         var crane = Spawn<CraneBehavior>("Crane", 9, Vector3.zero, Crane);
         var grabbed = Troop("Duck", 8, new Vector3(-1.5f, 0, 0));
+        var gone = Troop("Duck", 8, new Vector3(-1, 0, 0));
         Assert.True(Host.RunUntil(() => crane.GetComponent<TroopBehavior>().target, 1));
+        Object.Destroy(gone.gameObject);
+        Host.Step();
         crane.GetComponent<TroopBehavior>().isAttacking = true;
         Host.Step();
         Assert.Equal("Crane_UpperArm", grabbed.transform.parent.name);
@@ -222,6 +228,21 @@ public class TroopTests
     public void MoreSpecialTroops()
     {
         Field();
+        var rider = Troop("Cowbo", 9, new Vector3(-200, 0, 0));
+        new GameObject("Stable Doors");
+        var horse = Spawn<TroopBehavior>("Horse", 9, new Vector3(-200, 0, 0), t =>
+        {
+            t.noKnockback = true;
+            t.gameObject.AddComponent<MountedHorseBehavior>().cowbo = rider;
+            Host.Child(t.transform.Find("Sprite").gameObject, "Pivot");
+        });
+        Host.Step();
+        Object.Destroy(rider.gameObject);
+        Host.Step();
+        horse.health = 0;
+        Host.Run(0.1f);
+        Assert.False(horse.noKnockback);
+
         var miner = Spawn<MinerDuckBehavior>("Miner", 8, Vector3.zero, t => { t.gameObject.AddComponent<BoxCollider2D>(); Host.Child(t.gameObject, "Square"); });
         Host.Step();
         Assert.False(miner.GetComponent<BoxCollider2D>().enabled);
@@ -264,6 +285,24 @@ public class TroopTests
         barrel.transform.position = new Vector3(100, 0, 0);
         Host.Run(0.3f);
         Assert.Equal(5, duck.health, 0);
+
+        var mecha = Spawn<MechaConstructionBaseBehavior>("MechaCon Base", 9, new Vector3(140, 0, 0), t => { t.isBase = true; Host.Child(t.gameObject, "Base Collider"); });
+        mecha.GetComponent<TroopBehavior>().health = 0;
+        Host.Run(0.1f);
+        Assert.Equal(14, mecha.GetComponent<Rigidbody2D>().velocity.x, 1);
+
+        Spawn<CannonBehavior>("Cannon", 8, new Vector3(160, 0, 0), t =>
+        {
+            t.GetComponent<CannonBehavior>().projectile = Host.Prefab("Ball", typeof(Rigidbody2D));
+            t.GetComponent<CannonBehavior>().force = 500;
+            t.GetComponent<CannonBehavior>().rotationZ = 30;
+        });
+        Troop("Monkey", 9, new Vector3(162, 0, 0));
+        Assert.True(Host.RunUntil(() => GameObject.Find("Ball(Clone)"), 2));
+        Assert.Equal(5, GameObject.Find("Ball(Clone)").GetComponent<Rigidbody2D>().velocity.y, 1);
+
+        PlayerPrefs.SetInt("lG0", 1);
+        Assert.Equal(600, Troop("Duck", 8, new Vector3(180, 0, 0), 300).maxHealth);
         Assert.Empty(Host.Errors);
     }
 }
