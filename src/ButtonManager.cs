@@ -581,7 +581,7 @@ public partial class ButtonManager : MonoBehaviour
                 PC.GetComponent<TroopBehavior>().SetTroopProperties();
                 PC.SetUpgradedValues();
                 // Properties and upgrades are applied before marking the player ready.
-                PC.GetComponent<SetupLocalPlayer>().Networkready = true;
+                PC.GetComponent<SetupLocalPlayer>().ready = true;
             }
         }
     }

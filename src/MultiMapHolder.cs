@@ -19,7 +19,7 @@ public partial class MultiMapHolder : MonoBehaviour
         } else {
             if(!spawned){
                 spawned = true;
-                FindObjectOfType<MultiplayerPlayerController>().CallCmdSpawnMap(backgrounds[imageNum]);
+                FindObjectOfType<MultiplayerPlayerController>().CmdSpawnMap(backgrounds[imageNum]);
             }
         }
     }

@@ -38,7 +38,7 @@ public class MultiplayerPlayerController : NetworkBehaviour
                 return;
             money -= t.price;
             t.spawnDelay = t.cooldown;
-            CallCmdSpawnTroop(rayhit.collider.GetComponent<SpawnButton>().troopNumber);
+            CmdSpawnTroop(rayhit.collider.GetComponent<SpawnButton>().troopNumber);
         }
     }
 
@@ -87,7 +87,7 @@ public class MultiplayerPlayerController : NetworkBehaviour
     }
 
     [Command]
-    void CmdSpawnTroop(int troopNumber)
+    public void CmdSpawnTroop(int troopNumber)
     {
         TroopHolder.Troop t = troops[troopNumber - 1];
         Vector3 position = GameObject.Find(t.airTroop ? "Air Duck Pos" : "Ground Duck Pos").transform.position;
@@ -99,16 +99,11 @@ public class MultiplayerPlayerController : NetworkBehaviour
         troop.SendMessage("SetLayerMulti");
     }
 
-    public void CallCmdSpawnTroop(int troopNumber)
-    {
-        CmdSpawnTroop(troopNumber);
-    }
-
     /// <summary>
     /// The server's randomized sizes, attack and sorting go to that troop for every player.
     /// </summary>
     [Command]
-    void CmdSyncVariables(GameObject troop, float attackPointSize, float attack, int sortingOrder, float size)
+    public void CmdSyncVariables(GameObject troop, float attackPointSize, float attack, int sortingOrder, float size)
     {
         troop.SendMessage("OnAttPointChange", attackPointSize);
         troop.GetComponent<TroopBehavior>().attack = attack;
@@ -116,20 +111,10 @@ public class MultiplayerPlayerController : NetworkBehaviour
         troop.SendMessage("OnSizeChange", size);
     }
 
-    public void CallCmdSyncVariables(GameObject troop, float attackPointSize, float attack, int sortingOrder, float size)
-    {
-        CmdSyncVariables(troop, attackPointSize, attack, sortingOrder, size);
-    }
-
     [Command]
-    void CmdSpawnMap(GameObject background)
+    public void CmdSpawnMap(GameObject background)
     {
         NetworkServer.Spawn(Instantiate(background));
-    }
-
-    public void CallCmdSpawnMap(GameObject background)
-    {
-        CmdSpawnMap(background);
     }
 
     public void DisconnectOrDestroyServer()

@@ -10,12 +10,6 @@ public class SetupLocalPlayer : NetworkBehaviour
     [SyncVar]
     public bool ready;
 
-    public bool Networkready
-    {
-        get { return ready; }
-        set { ready = value; }
-    }
-
     void Start()
     {
         GetComponent<MultiplayerPlayerController>().enabled = isLocalPlayer;

@@ -112,7 +112,7 @@ public partial class TroopBehavior : MonoBehaviour
 		{
 			if (players[i].isActiveAndEnabled && players[i].isServer && !isBase)
 			{
-				players[i].CallCmdSyncVariables(gameObject, transform.Find("Attack Point").GetComponent<BoxCollider2D>().size.x, attack, GetComponentInChildren<SpriteRenderer>().sortingOrder, GetComponent<CircleCollider2D>().radius);
+				players[i].CmdSyncVariables(gameObject, transform.Find("Attack Point").GetComponent<BoxCollider2D>().size.x, attack, GetComponentInChildren<SpriteRenderer>().sortingOrder, GetComponent<CircleCollider2D>().radius);
 				SetChildSpriteSortings();
 			}
 		}

@@ -97,7 +97,7 @@ public class MultiplayerTests
         Assert.Equal(1.2f, local.speed, 3);
         Host.Run(2);
         Assert.False(Make.Find<MultiplayerGameManager>().enabled);
-        remote.GetComponent<SetupLocalPlayer>().Networkready = true;
+        remote.GetComponent<SetupLocalPlayer>().ready = true;
         Host.Step();
         Assert.True(Make.Find<MultiplayerGameManager>().enabled);
         Assert.True(Host.RunUntil(() => Make.Find<MultiplayerGameManager>().gameIsPlaying, 5));
@@ -109,7 +109,7 @@ public class MultiplayerTests
         Assert.Equal(money - 10, local.money, 0);
         Host.Run(0.2f);
         Assert.Equal(8, duck.gameObject.layer);
-        remote.CallCmdSpawnTroop(1);
+        remote.CmdSpawnTroop(1);
         var remoteDuck = Level.Spawned(1).Single(d => d != duck);
         Assert.True(remoteDuck.transform.position.x > 0);
         Host.Run(0.2f);
