@@ -103,7 +103,7 @@ public partial class AchievementManager : MonoBehaviour
         if (GetComponent<Canvas>() && PlayerPrefs.GetInt("DC Complete") == 1)
         {            
             dCAchievement.transform.Find("Image").GetComponent<Image>().sprite = checkmark;
-            (dCAchievement.transform.Find("Image").GetComponent<Image>()).SetNativeSize();
+            dCAchievement.transform.Find("Image").GetComponent<Image>().SetNativeSize();
             // The checkmark's native size is divided by 4 to fit the slot; for example, 360x360
             // becomes 90x90.
             dCAchievement.transform.Find("Image").GetComponent<RectTransform>().sizeDelta /= 4;
@@ -317,10 +317,10 @@ public partial class AchievementManager : MonoBehaviour
     {
         // Seconds until local midnight. For example, 5000 seconds gives 1 hour, 23 minutes and 20
         // seconds; the values are not zero-padded.
-        int secondsToNoon = (int)((System.DateTime.Now.AddDays(1).Date - System.DateTime.Now).TotalSeconds);
-        int h = (int)secondsToNoon / (60 * 60); // convert to hours
-        int m = (int)secondsToNoon / 60 - (h * 60); // convert to minutes
-        int s = (int)secondsToNoon % 60; // convert to seconds 
+        int secondsToMidnight = (int)((System.DateTime.Now.AddDays(1).Date - System.DateTime.Now).TotalSeconds);
+        int h = secondsToMidnight / (60 * 60); // convert to hours
+        int m = secondsToMidnight / 60 - (h * 60); // convert to minutes
+        int s = secondsToMidnight % 60; // convert to seconds 
         dailyTime.text = "NEW DAILY CHALLENGE IN " + h + ":" + m + ":" + s;
     }
 

@@ -124,8 +124,7 @@ public partial class BruteBehavior : MonoBehaviour
     {
         Destroy(Instantiate(smashParticles), 2);
 
-        CameraShake cameraShake;
-        cameraShake = Camera.main.GetComponent<CameraShake>();
+        CameraShake cameraShake = Camera.main.GetComponent<CameraShake>();
         cameraShake.shake = .5f;
         cameraShake.magnitude = 0.4f;
         StartCoroutine(cameraShake.Shake());

@@ -46,7 +46,7 @@ public class CraneBehavior : MonoBehaviour
             emission.enabled = true;
 
             // Controller swap and base stats apply once, the first time the target is a base.
-            if (tB.target.GetComponent<TroopBehavior>().isBase && !(a.runtimeAnimatorController == craneAnimAtBase))
+            if (tB.target.GetComponent<TroopBehavior>().isBase && a.runtimeAnimatorController != craneAnimAtBase)
             {
                 a.runtimeAnimatorController = craneAnimAtBase;
                 tB.attDelay = 2f;
@@ -55,13 +55,12 @@ public class CraneBehavior : MonoBehaviour
             }
         }
 
-        if (tB.isAttacking && !(a.runtimeAnimatorController == craneAnimAtBase) && !thrown)
+        if (tB.isAttacking && a.runtimeAnimatorController != craneAnimAtBase && !thrown)
         {
             // Walks backwards so removing the item below does not shift unvisited indices.
             for (int i = triggers.Count - 1; i >= 0; --i)
             {
-                var array = triggers.ToArray();
-                var item = array[i];
+                var item = triggers[i];
 
                 if(item == null)
                 {

@@ -47,7 +47,7 @@ public partial class EnemySpawner : MonoBehaviour
         {
             // The pace swings between 1 - speedExtremes and 1 + speedExtremes. With 0.5 it starts
             // at 0.5, peaks at 1.5 near 15.7 s (π / 0.2), and repeats every ~31.4 s.
-            speedMultiplier = -(Mathf.Cos(0.2f * (timeSinceGameStart))) * speedExtremes + 1;
+            speedMultiplier = -Mathf.Cos(0.2f * timeSinceGameStart) * speedExtremes + 1;
         }
         else
         {

@@ -33,8 +33,8 @@ public class FPSDisplay : MonoBehaviour
         style.fontSize = h * 2 / 70;
         style.normal.textColor = new Color(0.0f, 0.0f, 0.5f, 1.0f);
         // unscaledDeltaTime keeps the readout true under time-scale changes: 0.016 s reads 62.
-        float msec = (int)(1 / Time.unscaledDeltaTime);
-        string text = string.Format(msec.ToString());
+        float fps = (int)(1 / Time.unscaledDeltaTime);
+        string text = fps.ToString();
         GUI.Label(rect, " " + text + " fps", style);
     }
 

@@ -58,12 +58,10 @@ public partial class FinalDialogueController : MonoBehaviour
             if (dialogues[textNum].text[characterNum] == '.' || dialogues[textNum].text[characterNum] == ',' || 
             dialogues[textNum].text[characterNum] == '?' || dialogues[textNum].text[characterNum] == '!')
             {
-                characterDelay = 0;
                 characterDelay = dialogues[textNum].delay + 0.2f;
             }
             else
             {
-                characterDelay = 0;
                 characterDelay = dialogues[textNum].delay;
             }
             AddCharacter();

@@ -119,10 +119,7 @@ public partial class GameManager : MonoBehaviour
             money -= tr.price + additionalTroopCost;
         else
             money -= tr.price;
-        TroopHolder.Troop t2 = tr;
-        // Troop is assigned by reference here, so setting spawnDelay on t2 sets the cooldown on
-        // the shared entry in troops.
-        t2.spawnDelay = t2.cooldown;
+        tr.spawnDelay = tr.cooldown;
         GameObject s = Instantiate(tr.prefab);
         if (tr.airTroop)
             s.transform.position = GameObject.Find("Air Duck Pos").transform.position;

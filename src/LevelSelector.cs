@@ -13,7 +13,7 @@ public class LevelSelector : MonoBehaviour {
 	void Start () {
         // Each page sits 90 units apart along x, so page 2 is at x = -180. The saved page index is
         // 0-based, while the dot names are 1-based.
-        transform.position = new Vector3(((PlayerPrefs.GetInt("Level Select Page") * -90)), -1, 90);
+        transform.position = new Vector3(PlayerPrefs.GetInt("Level Select Page") * -90, -1, 90);
         GameObject.Find("Page " + (PlayerPrefs.GetInt("Level Select Page") + 1)).GetComponent<Image>().color = Color.red;
 	}
 	
@@ -21,7 +21,7 @@ public class LevelSelector : MonoBehaviour {
 	void Update () {
         // The Lerp moves 5*deltaTime of the remaining distance each frame, easing toward the page
         // rather than snapping to it.
-        transform.position = Vector3.Lerp(transform.position, new Vector3(((PlayerPrefs.GetInt("Level Select Page") * - 90)), -1,90), Time.deltaTime * 5);
+        transform.position = Vector3.Lerp(transform.position, new Vector3(PlayerPrefs.GetInt("Level Select Page") * -90, -1, 90), Time.deltaTime * 5);
         Swipe();
 
 

@@ -16,7 +16,7 @@ public class MinerDuckBehavior : MonoBehaviour
     void Update()
     {
         // The emerge flag makes this run only once.
-        if(GetComponent<TroopBehavior>().target && !(GetComponent<Animator>().GetBool("emerge")))
+        if(GetComponent<TroopBehavior>().target && !GetComponent<Animator>().GetBool("emerge"))
         {
             GetComponent<Animator>().SetBool("emerge", true);
             GetComponent<BoxCollider2D>().enabled = true;

@@ -98,12 +98,12 @@ public partial class QuackyDuckPlayerController : MonoBehaviour
         // Only a strictly higher score is saved. A missing key reads as 0, so any first score
         // above 0 counts as a new high score.
         if(FindObjectOfType<QuackyDuckManager>().points > PlayerPrefs.GetInt("Quacky Duck")){
-            GameObject.Find("Highscore Text").GetComponent<UnityEngine.UI.Text>().text = "NEW HIGH SCORE!";
+            GameObject.Find("Highscore Text").GetComponent<Text>().text = "NEW HIGH SCORE!";
             
             PlayerPrefs.SetInt("Quacky Duck", FindObjectOfType<QuackyDuckManager>().points);
         } else {
             yield return new WaitForSeconds(0.8f);
-            GameObject.Find("Highscore Text").GetComponent<UnityEngine.UI.Text>().text = "HIGH SCORE: " + PlayerPrefs.GetInt("Quacky Duck").ToString();
+            GameObject.Find("Highscore Text").GetComponent<Text>().text = "HIGH SCORE: " + PlayerPrefs.GetInt("Quacky Duck").ToString();
         }
         
         FindObjectOfType<AchievementManager>().CheckAchievements();

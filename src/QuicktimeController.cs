@@ -18,7 +18,7 @@ public partial class QuicktimeController : MonoBehaviour {
     private void Update()
     {
         // Lerp clamps its t, so slowTime 0.5 gives timeScale 0.5, and 1 or more freezes time.
-        if (slowTime < 2 & shouldSlowDown)
+        if (slowTime < 2 && shouldSlowDown)
         {
             Time.timeScale = Mathf.Lerp(1, 0, slowTime);
         }

@@ -69,7 +69,7 @@ public partial class TroopBehavior : MonoBehaviour
 	{
 		// Multiplayer is decided once, by whether any NetworkManager exists in the scene, and is
 		// not rechecked later.
-		isMulti = FindObjectOfType<NetworkManager>() ? true : false;
+		isMulti = FindObjectOfType<NetworkManager>();
 
 		if (!isBase)
 			posZ = Random.Range(-8f, 8f);
@@ -556,8 +556,8 @@ public partial class TroopBehavior : MonoBehaviour
 
 		foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>())
 		{
-			ps.GetComponent<ParticleSystem>().GetComponent<ParticleSystemRenderer>().sortingLayerName = transform.Find("Sprite").GetComponent<SpriteRenderer>().sortingLayerName;
-			ps.GetComponent<ParticleSystem>().GetComponent<ParticleSystemRenderer>().sortingOrder += transform.Find("Sprite").GetComponent<SpriteRenderer>().sortingOrder;
+			ps.GetComponent<ParticleSystemRenderer>().sortingLayerName = transform.Find("Sprite").GetComponent<SpriteRenderer>().sortingLayerName;
+			ps.GetComponent<ParticleSystemRenderer>().sortingOrder += transform.Find("Sprite").GetComponent<SpriteRenderer>().sortingOrder;
 		}
 	}
 

@@ -142,7 +142,7 @@ public partial class UpgradeManager : MonoBehaviour {
     {
         // Keys run from 1 to troops.Length inclusive, matching the 1-based "T"/"TM" numbering used
         // elsewhere.
-        for (int i = 1; i < (FindObjectOfType<TroopHolder>().troops.Length + 1); i ++)
+        for (int i = 1; i < FindObjectOfType<TroopHolder>().troops.Length + 1; i ++)
         {
             PlayerPrefs.SetInt("UM" + i, 0);
             PlayerPrefs.SetInt("TM" + i, 0);
@@ -173,7 +173,7 @@ public partial class UpgradeManager : MonoBehaviour {
             // its upgrade button.
             if (GameObject.Find("Slot " + i).transform.childCount == 1)
             {
-                GameObject.Find("TM" + i).transform.Find("Sprite").GetChild(0).transform.GetComponent<Image>().sprite = GameObject.Find("Slot " + i).transform.GetChild(0).GetComponent<Image>().sprite;
+                GameObject.Find("TM" + i).transform.Find("Sprite").GetChild(0).GetComponent<Image>().sprite = GameObject.Find("Slot " + i).transform.GetChild(0).GetComponent<Image>().sprite;
             }
             else
             {
