@@ -59,13 +59,13 @@ public partial class CowboLargoBehavior : MonoBehaviour
 	}
 
 	void SpawnShell () {
-		GameObject _shell = new GameObject ("Shell", typeof(SpriteRenderer));
+		GameObject shell = new GameObject ("Shell", typeof(SpriteRenderer));
 		// Shells appear about 2 units to the right, with a small jitter of up to ±0.2.
-		_shell.transform.position = transform.position + new Vector3(2 + Random.Range(-.2f, .2f), Random.Range(-.2f, .2f), 0);
-		_shell.GetComponent<SpriteRenderer>().sprite = shellImg;
-		_shell.AddComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(200, 300), Random.Range(300, 500)));
-		_shell.GetComponent<Rigidbody2D>().AddTorque(Random.Range(50f, 100f));
-		_shell.GetComponent<Rigidbody2D>().gravityScale = 3;
+		shell.transform.position = transform.position + new Vector3(2 + Random.Range(-.2f, .2f), Random.Range(-.2f, .2f), 0);
+		shell.GetComponent<SpriteRenderer>().sprite = shellImg;
+		shell.AddComponent<Rigidbody2D>().AddForce(new Vector2(Random.Range(200, 300), Random.Range(300, 500)));
+		shell.GetComponent<Rigidbody2D>().AddTorque(Random.Range(50f, 100f));
+		shell.GetComponent<Rigidbody2D>().gravityScale = 3;
 	}
 
 	/// <summary>
@@ -82,12 +82,12 @@ public partial class CowboLargoBehavior : MonoBehaviour
 	}
 
 	void KnockbackEnemies () {
-		foreach (var i in FindObjectsOfType<TroopBehavior>()) {
-			if (i == tB || i.isBase || Mathf.Abs(i.transform.position.x - transform.position.x) > 5)
+		foreach (var troop in FindObjectsOfType<TroopBehavior>()) {
+			if (troop == tB || troop.isBase || Mathf.Abs(troop.transform.position.x - transform.position.x) > 5)
 				continue;
 
-			i.knockAmount--;
-			StartCoroutine(i.KnockBack());
+			troop.knockAmount--;
+			StartCoroutine(troop.KnockBack());
 		}
 	}
 

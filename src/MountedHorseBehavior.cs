@@ -15,7 +15,7 @@ public class MountedHorseBehavior : MonoBehaviour
 
     Transform pivot
     {
-        get { return transform.Find("Sprite").transform.Find("Pivot"); }
+        get { return transform.Find("Sprite").Find("Pivot"); }
     }
 
     Quaternion startRot;
@@ -27,15 +27,15 @@ public class MountedHorseBehavior : MonoBehaviour
 
         // On arrival every non-base troop outside this horse with x above zero is knocked back,
         // loses one knockAmount and takes 3 damage.
-        foreach(TroopBehavior asd in FindObjectsOfType<TroopBehavior>())
+        foreach(TroopBehavior troop in FindObjectsOfType<TroopBehavior>())
         {
-            if(asd.transform.root != transform && !asd.isBase)
+            if(troop.transform.root != transform && !troop.isBase)
             {
-                if (asd.transform.position.x > 0)
+                if (troop.transform.position.x > 0)
                 {
-                    StartCoroutine(asd.KnockBack());
-                    asd.knockAmount -= 1;
-                    asd.TakeDamage(3, this.gameObject);
+                    StartCoroutine(troop.KnockBack());
+                    troop.knockAmount -= 1;
+                    troop.TakeDamage(3, this.gameObject);
                 }
             }
         }
@@ -43,19 +43,19 @@ public class MountedHorseBehavior : MonoBehaviour
         cowbo.GetComponent<Rigidbody2D>().isKinematic = true;
 
         Transform doors = GameObject.Find("Stable Doors").transform;
-        int a = Random.Range(0, 2);
+        int rotation = Random.Range(0, 2);
         // Stable doors fly off spinning at ±50 and moving sideways at ±3, direction picked at
         // random.
-        if (a == 0) { a = -50; } else { a = 50; }
-        int b = Random.Range(0, 2);
-        if (b == 0) { b = -3; } else { b = 3; }
+        if (rotation == 0) { rotation = -50; } else { rotation = 50; }
+        int direction = Random.Range(0, 2);
+        if (direction == 0) { direction = -3; } else { direction = 3; }
 
         if (doors.GetComponent<Rigidbody2D>())
         {
             Rigidbody2D rB = doors.GetComponent<Rigidbody2D>();
             rB.isKinematic = false;
-            rB.angularVelocity = a;
-            rB.velocity = new Vector2(b, Random.Range(6f, 7f));
+            rB.angularVelocity = rotation;
+            rB.velocity = new Vector2(direction, Random.Range(6f, 7f));
         }
     }
 
