@@ -429,7 +429,7 @@ public partial class ButtonManager : MonoBehaviour
 
     public void CloseUpgrade()
     {
-        GameObject.Find("Upgrader").GetComponent<Animator>().SetBool("closed", true); ;
+        GameObject.Find("Upgrader").GetComponent<Animator>().SetBool("closed", true);
     }
 
     public void CloseInfo()
