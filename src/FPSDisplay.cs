@@ -42,9 +42,9 @@ public class FPSDisplay : MonoBehaviour
     {
         // The timestamp resolves to the second, so two shots taken in the same second share one
         // file name.
-        return string.Format("{0}/screenshots/screen_{1}x{2}_{3}.png", Environment.GetFolderPath(System.Environment.SpecialFolder.Desktop),
+        return string.Format("{0}/screenshots/screen_{1}x{2}_{3}.png", Environment.GetFolderPath(Environment.SpecialFolder.Desktop),
                              width, height,
-                             System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss"));
+                             DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss"));
     }
 
     public void TakeHiResShot()
@@ -75,7 +75,7 @@ public class FPSDisplay : MonoBehaviour
             string filename = ScreenShotName(resWidth, resHeight);
             // Creates the screenshots folder on first use; this does nothing if it already exists.
             Directory.CreateDirectory(Path.GetDirectoryName(filename));
-            System.IO.File.WriteAllBytes(filename, bytes);
+            File.WriteAllBytes(filename, bytes);
             Destroy(screenShot);
             Debug.Log(string.Format("Took screenshot to: {0}", filename));
             takeHiResShot = false;
